@@ -1,0 +1,8 @@
+namespace JaldeTix.Interfaces
+{
+    public interface INotificationsService
+    {
+        void Logout();
+        void SuscribeNotifications();
+    }
+}

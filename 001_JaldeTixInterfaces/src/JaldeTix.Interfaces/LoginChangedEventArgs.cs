@@ -1,0 +1,11 @@
+using System;
+
+namespace JaldeTix.Interfaces
+{
+    public class LoginChangedEventArgs : EventArgs
+    {
+        public LoginChangedEventArgs()
+        {
+        }
+    }
+}

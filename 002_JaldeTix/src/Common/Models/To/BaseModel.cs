@@ -1,0 +1,9 @@
+using JaldeTix.Models.Entities;
+
+namespace JaldeTix.Models.To
+{
+    public class BaseModel
+    {
+        public OriginSystem OriginSystem { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace JaldeTix.Validations
+{
+    public interface IValidity
+    {
+        bool IsValid { get; set; }
+    }
+}

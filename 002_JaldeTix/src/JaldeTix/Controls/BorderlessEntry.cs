@@ -1,0 +1,12 @@
+using Xamarin.Forms;
+
+namespace JaldeTix.Controls
+{
+    public class BorderlessEntry : Entry
+    {
+        public BorderlessEntry()
+        {
+
+        }
+    }
+}

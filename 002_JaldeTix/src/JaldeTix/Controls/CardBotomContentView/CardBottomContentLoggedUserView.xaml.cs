@@ -1,0 +1,14 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace JaldeTix.Controls.CardBotomContentView
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class CardBottomContentLoggedUserView : ContentView
+    {
+        public CardBottomContentLoggedUserView()
+        {
+            InitializeComponent();
+        }
+    }
+}

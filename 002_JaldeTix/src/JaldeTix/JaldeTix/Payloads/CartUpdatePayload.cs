@@ -1,0 +1,12 @@
+namespace JaldeTix.Payloads
+{
+    public class CartUpdatePayload
+    {
+        public int CurrentCartCount { get; internal set; }
+
+        public CartUpdatePayload(int currentCartCount)
+        {
+            CurrentCartCount = currentCartCount;
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace JaldeTix.Payloads
+{
+    public class NotificationsUpdatePayload
+    {
+        public NotificationsUpdatePayload()
+        {
+        }
+    }
+}

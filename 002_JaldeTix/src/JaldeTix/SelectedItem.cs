@@ -1,0 +1,9 @@
+namespace JaldeTix
+{
+    enum SelectedItem
+    {
+        Home,
+        Products,
+        Stores
+    }
+}

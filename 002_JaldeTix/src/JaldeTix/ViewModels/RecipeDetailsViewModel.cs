@@ -1,0 +1,11 @@
+using JaldeTix.Infrastructure.ViewModels;
+
+namespace JaldeTix.ViewModels
+{
+    public class RecipeDetailsViewModel : Infrastructure.ViewModels.RecipeDetailsViewModel
+    {
+        public RecipeDetailsViewModel()
+        {
+        }
+    }
+}

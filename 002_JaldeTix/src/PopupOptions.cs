@@ -1,0 +1,9 @@
+namespace JaldeTix.Popups
+{
+    public enum PopupOption
+    {
+        NoAnwser,
+        Accept,
+        Cancel
+    }
+}

@@ -1,0 +1,20 @@
+using Android.Content;
+using Android.Views;
+using System.ComponentModel;
+
+namespace JaldeTix.Droid.Renderers
+{
+    public class CarouselViewRenderer : Xamarin.Forms.Platform.Android.CarouselViewRenderer
+    {
+        public CarouselViewRenderer(Context context) : base(context)
+        {
+        }
+
+        protected override void OnElementPropertyChanged(object sender, PropertyChangedEventArgs changedProperty)
+        {
+            base.OnElementPropertyChanged(sender, changedProperty);
+            OverScrollMode = OverScrollMode.Never;            
+        }
+
+    }
+}

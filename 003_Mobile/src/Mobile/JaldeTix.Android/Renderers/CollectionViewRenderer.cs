@@ -1,0 +1,20 @@
+using Android.Content;
+using Android.Views;
+using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
+
+namespace JaldeTix.Droid.Renderers
+{
+    public class CollectionViewRenderer : Xamarin.Forms.Platform.Android.CollectionViewRenderer
+    {
+        public CollectionViewRenderer(Context context) : base(context)
+        {
+        }
+
+        protected override void OnElementChanged(ElementChangedEventArgs<ItemsView> elementChangedEvent)
+        {
+            base.OnElementChanged(elementChangedEvent);
+            OverScrollMode = OverScrollMode.Never;
+        }
+    }
+}

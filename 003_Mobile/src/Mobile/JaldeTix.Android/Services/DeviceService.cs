@@ -1,0 +1,112 @@
+using Android.Content;
+using Android.Graphics;
+using Android.Views;
+using JaldeTix.Helpers;
+using JaldeTix.Infrastructure.Interfaces;
+using System;
+using System.IO;
+using ZXing.Common;
+using ZXing.Mobile;
+using Xamarin.Essentials;
+using AndroidX.Core.View;
+using AndroidX.Core.Content;
+
+namespace JaldeTix.Droid.Services
+{
+    public class DeviceService : IDeviceService
+    {
+        public DeviceService()
+        {
+        }
+
+        public byte[] GetBarCodeByteArrayAsync(string barcodeData, ZXing.BarcodeFormat format, EncodingOptions options, int rotationDegrees = 0)
+        {
+            byte[] result = null;
+
+            try
+            {
+                BarcodeWriter requestWriter = null;
+
+                if (!string.IsNullOrWhiteSpace(barcodeData))
+                {
+                    if (format != ZXing.BarcodeFormat.All_1D)
+                    {
+                        requestWriter = new BarcodeWriter
+                        {
+                            Format = format
+                        };
+
+                        if (options != null)
+                        {
+                            requestWriter.Options = options;
+                        }
+                    }
+                }
+
+                var barcodeAsBitmap = requestWriter?.Write(barcodeData);
+                if (barcodeAsBitmap != null)
+                {
+                    var barcodeRotated = RotateBitmap(barcodeAsBitmap, rotationDegrees);
+                    result = GetByteArrayFromBitmap(barcodeRotated);
+                }
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine(string.Format("Failed to update image: {0}", ex));
+            }
+
+            return result;
+        }
+
+        public Bitmap RotateBitmap(Bitmap original, float degrees)
+        {
+            Matrix matrix = new Matrix();
+            matrix.PreRotate(degrees);
+            Bitmap result = Bitmap.CreateBitmap(original, 0, 0, original.Width, original.Height, matrix, true);
+            return result;
+        }
+
+        public byte[] GetByteArrayFromBitmap(Bitmap bmp)
+        {
+            System.IO.MemoryStream stream = new System.IO.MemoryStream();
+            bmp.Compress(Bitmap.CompressFormat.Png, 100, stream);
+            byte[] array = stream.ToArray();
+            return array;
+        }
+
+        public void MaxBrightnessScreenAsync(bool RestoreBrightness = false)
+        {
+            if (!RestoreBrightness)
+            {
+                Settings.CurrentScreenBirghtness = GetBrightness();
+                SetBrightness(1.0f);
+            }
+            else
+            {
+                SetBrightness((float)Settings.CurrentScreenBirghtness);
+            }            
+        }
+
+        private void SetBrightness(float brightness)
+        {
+            Window view = Platform.CurrentActivity.Window;
+            WindowManagerLayoutParams attributes = new WindowManagerLayoutParams();
+
+            attributes.CopyFrom(view.Attributes);
+            attributes.ScreenBrightness = brightness;
+            view.Attributes = attributes;
+        }
+
+        private float GetBrightness()
+        {
+            var brightness = global::Android.Provider.Settings.System.GetInt(Platform.CurrentActivity.ContentResolver, 
+                Android.Provider.Settings.System.ScreenBrightness);
+
+            return brightness / 255f;
+        }
+
+        public void ChangeDeviceStatusBarColor(Xamarin.Forms.OSAppTheme themeToChange)
+        {
+        }
+    }
+}

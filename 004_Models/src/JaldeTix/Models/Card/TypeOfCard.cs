@@ -1,0 +1,11 @@
+namespace JaldeTix.Models.Card
+{
+    public enum TypeOfCard
+    {
+        Employee,
+        Client,
+        Additional,
+        Guest,
+        Empty
+    }
+}

@@ -1,0 +1,16 @@
+namespace JaldeTix.Models.Enums
+{
+    public enum HomeItemType
+    {
+        Pork,
+        Chiken,
+        Beef,
+        ReadyToCook,
+        Products,
+        Recipes,
+        MaxiTips,
+        Nutrition,
+        Inicio,
+        PremiumSteaks
+    }
+}

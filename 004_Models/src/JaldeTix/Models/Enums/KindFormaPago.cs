@@ -1,0 +1,8 @@
+namespace JaldeTix.Models.Enums
+{
+    public enum KindFormaPago
+    {
+        Tarjeta,
+        Efectivo
+    }
+}

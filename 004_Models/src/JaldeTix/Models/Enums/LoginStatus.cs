@@ -1,0 +1,9 @@
+namespace JaldeTix.Models.Enums
+{
+	public enum LoginStatus
+	{
+		LoggedIn,
+		LoggedOut,
+		Failed
+	}
+}

@@ -1,0 +1,13 @@
+namespace JaldeTix.Models.Enums
+{
+	/// <summary>
+	/// Notification type.
+	/// </summary>
+	public enum NotificationType
+	{
+		NoRegistrado,
+		Cliente,
+		Empleado,
+		Todos
+	}
+}

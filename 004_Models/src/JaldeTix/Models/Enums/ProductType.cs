@@ -1,0 +1,11 @@
+namespace JaldeTix.Models.Enums
+{
+    public enum ProductType
+    {
+        Pork,
+        Chiken,
+        Beef,
+        ReadyToCook,
+        PremiumSteaks
+    }
+}

@@ -1,0 +1,11 @@
+namespace JaldeTix.Models.Enums
+{
+    public enum TypeOfUser
+    {
+        Unregister,
+        Client,
+        Employee,
+        ClientAdditional,
+        EmployeeAdditional
+    }
+}
