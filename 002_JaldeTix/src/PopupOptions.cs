@@ -4,6 +4,7 @@ namespace JaldeTix.Popups
     {
         NoAnwser,
         Accept,
-        Cancel
+        Cancel,
+        None = NoAnwser
     }
 }

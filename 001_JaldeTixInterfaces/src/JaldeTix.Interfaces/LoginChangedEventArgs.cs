@@ -1,4 +1,6 @@
 using System;
+using JaldeTix.Models.Enums;
+using JaldeTix.Models.User;
 
 namespace JaldeTix.Interfaces
 {
@@ -7,5 +9,9 @@ namespace JaldeTix.Interfaces
         public LoginChangedEventArgs()
         {
         }
+
+        public LoginStatus CurrentLoginStatus { get; set; }
+
+        public User CurrentUser { get; set; }
     }
 }

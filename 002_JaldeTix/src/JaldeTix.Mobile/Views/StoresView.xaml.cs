@@ -54,9 +54,11 @@ namespace JaldeTix.Views
 			});
 		}
 
+		private object LoadSearchResultTemplate() => CreatePlaceSuggestionTemplate().CreateContent();
+
 		private Color GetResourceColor(string key)
 		{
-			if (Resources != null && Resources.TryGetValue(key, out var value))
+			if (this.Resources != null && this.Resources.TryGetValue(key, out var value))
 				return (Color)value;
 			return (Color)Application.Current.Resources[key];
 		}

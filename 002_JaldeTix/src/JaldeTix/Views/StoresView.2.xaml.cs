@@ -39,7 +39,6 @@ namespace JaldeTix.Views
 
             Title = "Tiendas";
             BackgroundColor = Color.White;
-            BindingContext = new StoresViewModel();
 
             map = new CustomMap { Visual = VisualMarker.Material };
             map.SetBinding(CustomMap.CurrentPositionProperty, "MyCurrentLocation");
@@ -467,48 +466,6 @@ namespace JaldeTix.Views
                 },
                 Children = { messageRow, searchElsewhere }
             };
-        }
-
-        private void map_MapClicked(object sender, MapClickedEventArgs e)
-        {
-        }
-        private void map_OnClickMapOrPin(object sender, ClickMapOrPinEventsArgs e)
-        {
-        }
-
-        void callStoreTapped(System.Object sender, System.EventArgs e)
-        {
-            this._viewModel.DialStoreCommand.Execute(null);
-        }
-
-        void hideStoreDetails(System.Object sender, System.EventArgs e)
-        {
-            this.map.SetPositionHideStoreDetails();
-        }
-
-        void BackButtonShowAnimationClick(System.Object sender, System.EventArgs e)
-        {
-            this.searchAnotherPlaceContainer.IsEnabled = false;
-            this.searchAnotherPlaceContainer.FadeTo(0, 300, Easing.Linear);
-            searchControl.Text = string.Empty;
-            searchControl.SearchResult = null;
-
-            if (searchControl != null) {
-                if (!searchControl.IsCleared)
-                    this.searchControl.ClearCommand.Execute(this);
-            }
-        }
-
-        void BackButtonPlaceDetailsShowAnimationClick(System.Object sender, System.EventArgs e)
-        {
-            this.placeLocationDetailsContainer.IsEnabled = false;
-            this.placeLocationDetailsContainer.FadeTo(0, 300, Easing.Linear);
-        }
-
-        void SearchAnotherLocationShowAnimationClick(System.Object sender, System.EventArgs e)
-        {
-            this.searchAnotherPlaceContainer.IsEnabled = true;
-            this.searchAnotherPlaceContainer.FadeTo(1, 300, Easing.Linear);
         }
     }
 }

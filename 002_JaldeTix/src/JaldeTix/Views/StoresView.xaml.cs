@@ -19,22 +19,6 @@ namespace JaldeTix.Views
 
         private bool isPinClick;
         
-        #region Constructor
-
-        /// <summary>
-        /// Initializes a new instance of the <see cref="StoresView"/> class.
-        /// </summary>
-        public StoresView()
-        {
-            InitializeComponent();
-
-            //set store views disable on initial load
-            searchAnotherPlaceContainer.IsEnabled = false;
-            placeLocationDetailsContainer.IsEnabled = false;
-        }
-
-        #endregion
-
 
         #region Search UI Events
 

@@ -26,6 +26,9 @@ namespace JaldeTix.Popups
             this.cancel.Text = cancelButton;
         }
 
+        public ConfirmMessageDialogPopup(string message, string additionalInformation, FontImageSource imageSource, string positiveAnswer, string negativeAnwser)
+            : this(message, additionalInformation, (ImageSource)imageSource, positiveAnswer, negativeAnwser) { }
+
         private async void acceptClicked(object sender, EventArgs e)
         {
             try

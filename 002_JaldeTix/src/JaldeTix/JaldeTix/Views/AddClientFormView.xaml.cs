@@ -1,5 +1,3 @@
-using JaldeTix.Models.Requests;
-using JaldeTix.Models.Responses;
 using JaldeTix.ViewModels;
 using System.ComponentModel;
 using Xamarin.Forms;

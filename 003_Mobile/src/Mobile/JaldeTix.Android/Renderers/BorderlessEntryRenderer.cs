@@ -4,6 +4,8 @@ using Android.Graphics.Drawables;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(JaldeTix.Controls.BorderlessEntry), typeof(JaldeTix.Droid.Renderers.BorderlessEntryRenderer))]
+
 namespace JaldeTix.Droid.Renderers
 {
     public class BorderlessEntryRenderer : EntryRenderer

@@ -2,6 +2,8 @@ using Android.Content;
 using Android.Views;
 using System.ComponentModel;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Xamarin.Forms.CarouselView), typeof(JaldeTix.Droid.Renderers.CarouselViewRenderer))]
+
 namespace JaldeTix.Droid.Renderers
 {
     public class CarouselViewRenderer : Xamarin.Forms.Platform.Android.CarouselViewRenderer

@@ -3,6 +3,8 @@ using Android.Views;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(CollectionView), typeof(JaldeTix.Droid.Renderers.CollectionViewRenderer))]
+
 namespace JaldeTix.Droid.Renderers
 {
     public class CollectionViewRenderer : Xamarin.Forms.Platform.Android.CollectionViewRenderer

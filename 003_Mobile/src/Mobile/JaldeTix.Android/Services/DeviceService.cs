@@ -11,6 +11,8 @@ using Xamarin.Essentials;
 using AndroidX.Core.View;
 using AndroidX.Core.Content;
 
+[assembly: Xamarin.Forms.Dependency(typeof(JaldeTix.Droid.Services.DeviceService))]
+
 namespace JaldeTix.Droid.Services
 {
     public class DeviceService : IDeviceService

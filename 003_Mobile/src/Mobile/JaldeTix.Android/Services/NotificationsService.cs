@@ -5,6 +5,8 @@ using System;
 using WindowsAzure.Messaging.NotificationHubs;
 using Xamarin.Essentials;
 
+[assembly: Xamarin.Forms.Dependency(typeof(JaldeTix.Droid.Services.NotificationsService))]
+
 namespace JaldeTix.Droid.Services
 {
     public class NotificationsService : INotificationsService

@@ -6,6 +6,13 @@ namespace JaldeTix.Models.Card
         Client,
         Additional,
         Guest,
-        Empty
+        Empty,
+        Principal,
+        Default = Empty,
+        Recommended = Guest,
+        ClientReference = Additional,
+        Collaborator = Employee,
+        Partner = Principal,
+        App = Principal
     }
 }

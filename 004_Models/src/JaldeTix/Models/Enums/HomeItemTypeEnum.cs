@@ -11,6 +11,15 @@ namespace JaldeTix.Models.Enums
         MaxiTips,
         Nutrition,
         Inicio,
-        PremiumSteaks
+        PremiumSteaks,
+        Default,
+        Cerdo = Pork,
+        AvesYCorral = Chiken,
+        Res = Beef,
+        ListosParaCocinar = ReadyToCook,
+        CortesSelectos = PremiumSteaks,
+        Tips = MaxiTips,
+        DailyTip = Inicio,
+        HomeHeaderImageMenuItem = Inicio
     }
 }

@@ -3,6 +3,7 @@ namespace JaldeTix.Models.Enums
     public enum KindEntrega
     {
         Pickup,
-        Domicilio
+        Domicilio,
+        Shipping = Domicilio
     }
 }

@@ -3,6 +3,7 @@ namespace JaldeTix.Models.Enums
     public enum KindFormaPago
     {
         Tarjeta,
-        Efectivo
+        Efectivo,
+        Cash = Efectivo
     }
 }

@@ -4,6 +4,11 @@ namespace JaldeTix.Models.Enums
 	{
 		LoggedIn,
 		LoggedOut,
-		Failed
+		Failed,
+		InSession = LoggedIn,
+		IncompleteUserData = Failed,
+		// CardView shows the signed-in view on NoLogged and the sign-in view on Logged
+		NoLogged = LoggedIn,
+		Logged = LoggedOut
 	}
 }

@@ -8,6 +8,9 @@ namespace JaldeTix.Models.Enums
 		NoRegistrado,
 		Cliente,
 		Empleado,
-		Todos
+		Todos,
+		None = NoRegistrado,
+		Usuario = Empleado,
+		General = Todos
 	}
 }

@@ -6,6 +6,11 @@ namespace JaldeTix.Models.Enums
         Chiken,
         Beef,
         ReadyToCook,
-        PremiumSteaks
+        PremiumSteaks,
+        Cerdo = Pork,
+        Pollo = Chiken,
+        Res = Beef,
+        ListosParaCocinar = ReadyToCook,
+        CortesSelectos = PremiumSteaks
     }
 }

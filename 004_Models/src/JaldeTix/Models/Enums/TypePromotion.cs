@@ -8,6 +8,9 @@ namespace JaldeTix.Models.Enums
         Beef,
         Unknow,
         Promotion,
-        Youtube
+        Youtube,
+        Todas = None,
+        Chicken = Chiken,
+        Recipes = Youtube
     }
 }

@@ -14,6 +14,7 @@ using System.Threading.Tasks;
 using Xamarin.Forms;
 using TransformEntity = JaldeTix.Helpers.TransformEntityHelper;
 using Infra = JaldeTix.Infrastructure.Models;
+using HomeItem = JaldeTix.Infrastructure.Models.HomeItem;
 using System.Collections.Generic;
 using Rg.Plugins.Popup.Extensions;
 

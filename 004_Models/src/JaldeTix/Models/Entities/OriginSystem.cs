@@ -1,0 +1,6 @@
+namespace JaldeTix.Models.Entities
+{
+    public enum OriginSystem
+    {
+    }
+}

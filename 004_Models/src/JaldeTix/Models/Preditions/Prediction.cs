@@ -1,0 +1,25 @@
+using Newtonsoft.Json;
+
+namespace JaldeTix.Models.Preditions
+{
+    public class Prediction
+    {
+        [JsonProperty("place_id")]
+        public string PlaceId { get; set; }
+
+        [JsonProperty("description")]
+        public string Description { get; set; }
+
+        [JsonProperty("structured_formatting")]
+        public StructuredFormatting StructuredFormatting { get; set; }
+    }
+
+    public class StructuredFormatting
+    {
+        [JsonProperty("main_text")]
+        public string MainText { get; set; }
+
+        [JsonProperty("secondary_text")]
+        public string SecondaryText { get; set; }
+    }
+}
