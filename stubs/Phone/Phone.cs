@@ -5,6 +5,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Diagnostics.Tracing;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -130,6 +131,7 @@ namespace StandIn
         readonly Thread thread;
         int pending;
         long lastActivity = Environment.TickCount64;
+        static readonly Delays delays = new Delays();
 
         public MainLoop()
         {
@@ -178,18 +180,36 @@ namespace StandIn
             }
         }
 
-        /// <summary>Waits until the main thread has nothing to do, no request is in flight and nothing moved for a short while.</summary>
-        public bool WaitIdle(int timeoutMs = 30000, int quietMs = 150)
+        /// <summary>Waits until the main thread has nothing to do, no request is in flight and nothing moved for a while (the app waits up to half a second before some popups).</summary>
+        public bool WaitIdle(int timeoutMs = 30000, int quietMs = 600)
         {
             var end = Environment.TickCount64 + timeoutMs;
             while (Environment.TickCount64 < end)
             {
-                if (Volatile.Read(ref pending) == 0 && !Phone.IsBusy &&
+                if (Volatile.Read(ref pending) == 0 && !Phone.IsBusy && !delays.Pending &&
                     Environment.TickCount64 - Interlocked.Read(ref lastActivity) >= quietMs)
                     return true;
                 Thread.Sleep(20);
             }
             return false;
+        }
+
+        /// <summary>The app's Task.Delay waits in progress (as the runtime's TPL event source reports them); the phone waits out those under 5 s.</summary>
+        sealed class Delays : EventListener
+        {
+            readonly ConcurrentDictionary<int, long> started = new ConcurrentDictionary<int, long>();
+            public bool Pending => started.Values.Any(t => Environment.TickCount64 - t < 5000);
+
+            protected override void OnEventSourceCreated(EventSource source)
+            {
+                if (source.Name == "System.Threading.Tasks.TplEventSource") EnableEvents(source, EventLevel.Informational, (EventKeywords)8); // AsyncCausalityOperation
+            }
+
+            protected override void OnEventWritten(EventWrittenEventArgs e)
+            {
+                if (e.EventName == "TraceOperationBegin" && (e.Payload[1] as string) == "Task.Delay") started[(int)e.Payload[0]] = Environment.TickCount64;
+                else if (e.EventName == "TraceOperationEnd") started.TryRemove((int)e.Payload[0], out _);
+            }
         }
     }
 }

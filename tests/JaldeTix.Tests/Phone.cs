@@ -18,7 +18,7 @@ namespace JaldeTix.Tests
         public string Folder { get; }
         public string Screen { get; private set; }
 
-        public Phone(ApiServer api = null, string folder = null, string location = null)
+        public Phone(ApiServer api = null, string folder = null, IDictionary<string, string> environment = null)
         {
             Api = api ?? ApiServer.Start();
             Folder = folder ?? Directory.CreateTempSubdirectory("jaldetix-phone").FullName;
@@ -29,7 +29,7 @@ namespace JaldeTix.Tests
             };
             start.Environment["JALDETIX_API_URL"] = Api.Url;
             start.Environment["JALDETIX_PHONE_DIR"] = Folder;
-            if (location != null) start.Environment["JALDETIX_LOCATION"] = location;
+            foreach (var variable in environment ?? new Dictionary<string, string>()) start.Environment[variable.Key] = variable.Value;
             device = Process.Start(start);
             device.ErrorDataReceived += (s, e) => { lock (errors) errors.AppendLine(e.Data); };
             device.BeginErrorReadLine();
