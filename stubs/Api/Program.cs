@@ -138,8 +138,8 @@ namespace StandIn.Api
             {
                 lock (gate)
                 {
-                    var e = Employee(number);
-                    var ok = e != null && (string.IsNullOrEmpty(rfc) || Same(S(e, "rfc"), rfc));
+                    var e = Employee(number) ?? Client(number); // keyed by number: a client (whose log-in phone the app keeps as RFC) is answered too
+                    var ok = e != null && (string.IsNullOrEmpty(rfc) || Same(S(e, "rfc"), rfc) || Same(S(e, "phone"), rfc));
                     return D(c, Obj(("ID_TIPO", "E"), ("ID_EMPLEADO", number), ("RFC", rfc ?? ""), ("CODE", ok ? 10 : 12),
                         ("MESSAGE", ok ? "" : "Empleado no encontrado."), ("INVITADOS", ok ? Guests(S(e, "number")) : "")));
                 }
@@ -170,6 +170,8 @@ namespace StandIn.Api
             app.MapGet("/sap/employees/{number}/kg", (HttpContext c, string number) =>
             {
                 var e = Employee(number);
+                var cl = e == null ? Client(number) : null; // keyed by number: a client gets what is left of its goal
+                if (cl != null) return D(c, Obj(("ID_EMPLEADO", number), ("KG_DISPONIBLES", (Num(S(cl, "meta")) - Num(S(cl, "kilos"))).ToString(CultureInfo.InvariantCulture))));
                 return e == null ? Results.NotFound() : D(c, Obj(("ID_EMPLEADO", number), ("KG_DISPONIBLES", S(e, "kg"))));
             });
             app.MapGet("/sap/clients/{number}/kg", (HttpContext c, string number) =>

@@ -23,6 +23,7 @@ namespace StandIn
     public class Handset
     {
         float brightness = -1;
+        string tags = "";
 
         public string Start()
         {
@@ -34,7 +35,7 @@ namespace StandIn
             return Screen();
         }
 
-        /// <summary>Runs one command ("tap X", "type FIELD TEXT", "pick FIELD ITEM", "back", "answer BUTTON", "push TITLE | BODY") and returns the screen after it.</summary>
+        /// <summary>Runs one command ("tap X", "type FIELD TEXT", "pick FIELD ITEM", "back", "answer BUTTON", "refresh", "push TITLE | BODY") and returns the screen after it.</summary>
         public string Do(string command)
         {
             var space = command.IndexOf(' ');
@@ -50,6 +51,8 @@ namespace StandIn
                     case "pick": problem = Pick(rest); break;
                     case "back": ActivityLauncher.Current?.OnBackPressed(); break;
                     case "answer": if (!Phone.Answer(rest)) problem = "no dialog has the button " + rest; break;
+                    case "swipe": problem = Swipe(rest); break;
+                    case "refresh": var pull = Active().OfType<RefreshView>().FirstOrDefault(); if (pull == null) problem = "nothing on the screen refreshes"; else pull.IsRefreshing = true; break;
                     case "push":
                         var parts = rest.Split('|');
                         if (!NotificationHub.Deliver(parts[0].Trim(), parts.Length > 1 ? parts[1].Trim() : "")) problem = "the app listens to no notification hub";
@@ -72,7 +75,7 @@ namespace StandIn
         public string Screen()
         {
             var sb = new StringBuilder();
-            OnMain(() => Render(sb));
+            Phone.Main.Send(_ => Render(sb), null); // callers have waited for the app already; reading the screen starts no work
             return sb.ToString().TrimEnd();
         }
 
@@ -96,6 +99,8 @@ namespace StandIn
             foreach (var d in Phone.Dialogs) sb.AppendLine("dialog: " + d);
             if (Phone.Loading != null) sb.AppendLine("loading: " + Phone.Loading);
             if (Phone.Brightness != brightness) { brightness = Phone.Brightness; sb.AppendLine("brightness: " + brightness.ToString("0.##")); }
+            var t = string.Join(", ", NotificationHub.Tags);
+            if (t != tags) { tags = t; sb.AppendLine("push tags: " + t); }
             foreach (var h in Phone.TakeHanded()) sb.AppendLine("phone: " + h);
         }
 
@@ -112,7 +117,7 @@ namespace StandIn
 
         static void Walk(Element e, StringBuilder sb, int depth)
         {
-            if (e is VisualElement v && !v.IsVisible) return;
+            if (e is VisualElement v && (!v.IsVisible || v.Opacity == 0)) return;
             var text = Show(e);
             if (!string.IsNullOrWhiteSpace(text)) sb.Append(' ', depth * 2).AppendLine(text);
             foreach (var child in e.LogicalChildren)
@@ -135,7 +140,7 @@ namespace StandIn
                 case Label l: return Clean(l.FormattedText?.ToString() ?? l.Text);
                 case Image i: return Picture(i.Source);
                 case FFImageLoading.Forms.CachedImage ci: return Picture(ci.Source);
-                case Button b: return "[" + (Clean(b.Text) ?? b.StyleId ?? "button") + "]";
+                case Button b: return "[" + (Clean(b.Text) ?? b.StyleId ?? Picture(b.ImageSource)?.Trim('(', ')') ?? "button") + "]";
                 case ImageButton ib: return "[" + (ib.StyleId ?? "image") + "]";
                 case SearchBar s: return "<" + (s.Placeholder ?? s.StyleId) + ": " + s.Text + ">";
                 case Entry en: return "<" + (en.Placeholder ?? en.StyleId) + ": " + (en.IsPassword ? new string('*', (en.Text ?? "").Length) : en.Text) + ">";
@@ -174,7 +179,7 @@ namespace StandIn
             ['\uf424'] = "expand", ['\uf2f5'] = "sign-out", ['\uf1da'] = "history", ['\uf167'] = "youtube", ['\uf14d'] = "share",
             ['\uf128'] = "question", ['\uf0e0'] = "envelope", ['\uf0ca'] = "list", ['\uf068'] = "minus", ['\uf067'] = "plus",
             ['\uf054'] = "next", ['\uf023'] = "lock", ['\uf015'] = "home", ['\uf013'] = "gear", ['\uf232'] = "whatsapp",
-            ['\uf124'] = "directions", ['\uf017'] = "clock", ['\uf4a6'] = "comments",
+            ['+'] = "plus", ['\uf124'] = "directions", ['\uf017'] = "clock", ['\uf4a6'] = "comments",
         };
 
         static string Icon(char c) => icons.TryGetValue(char.ToLowerInvariant(c), out var n) ? n : "icon " + ((int)c).ToString("x");
@@ -258,6 +263,15 @@ namespace StandIn
             return name + " does nothing when tapped";
         }
 
+        // "swipe TEXT": scrolls the carousel that holds the item showing TEXT to that item.
+        static string Swipe(string name)
+        {
+            var target = Find<Element>(Active(), name);
+            for (var e = target; e != null; e = e.Parent)
+                if (e.Parent is Xamarin.Forms.CarouselView carousel) { carousel.CurrentItem = e.BindingContext; return null; }
+            return target == null ? "nothing on the screen is called " + name : name + " is in no carousel";
+        }
+
         // "type FIELD TEXT": the longest start of the words that names a field is the field, the rest the text.
         static string Type(string rest)
         {
@@ -283,11 +297,15 @@ namespace StandIn
             var words = rest.Split(' ');
             for (var i = words.Length - 1; i >= 1; i--)
             {
-                var picker = Find<Picker>(Active(), string.Join(" ", words.Take(i)));
+                var name = string.Join(" ", words.Take(i));
+                var picker = Find<Picker>(Active(), name);
                 if (picker == null) continue;
                 var item = string.Join(" ", words.Skip(i));
-                var index = picker.Items.ToList().FindIndex(x => string.Equals(x, item, StringComparison.OrdinalIgnoreCase));
-                if (index < 0) index = picker.Items.ToList().FindIndex(x => x?.IndexOf(item, StringComparison.OrdinalIgnoreCase) >= 0);
+                int IndexIn(Picker p) => p.Items.ToList().FindIndex(x => string.Equals(x, item, StringComparison.OrdinalIgnoreCase)) is var k && k >= 0 ? k
+                    : p.Items.ToList().FindIndex(x => x?.IndexOf(item, StringComparison.OrdinalIgnoreCase) >= 0);
+                // pickers sharing a title: the one that holds the item
+                picker = Active().OfType<Picker>().FirstOrDefault(p => Find<Picker>(new Element[] { p }, name) != null && IndexIn(p) >= 0) ?? picker;
+                var index = IndexIn(picker);
                 if (index < 0) return picker.Title + " has no item " + item + " (" + string.Join(", ", picker.Items) + ")";
                 picker.SelectedIndex = index;
                 return null;

@@ -198,7 +198,8 @@ namespace StandIn
         sealed class Delays : EventListener
         {
             readonly ConcurrentDictionary<int, long> started = new ConcurrentDictionary<int, long>();
-            public bool Pending => started.Values.Any(t => Environment.TickCount64 - t < 5000);
+            long lastEnd;
+            public bool Pending => Environment.TickCount64 - Interlocked.Read(ref lastEnd) < 200 || started.Values.Any(t => Environment.TickCount64 - t < 5000); // and a moment for what follows a delay to start
 
             protected override void OnEventSourceCreated(EventSource source)
             {
@@ -208,7 +209,7 @@ namespace StandIn
             protected override void OnEventWritten(EventWrittenEventArgs e)
             {
                 if (e.EventName == "TraceOperationBegin" && (e.Payload[1] as string) == "Task.Delay") started[(int)e.Payload[0]] = Environment.TickCount64;
-                else if (e.EventName == "TraceOperationEnd") started.TryRemove((int)e.Payload[0], out _);
+                else if (e.EventName == "TraceOperationEnd" && started.TryRemove((int)e.Payload[0], out _)) Interlocked.Exchange(ref lastEnd, Environment.TickCount64);
             }
         }
     }

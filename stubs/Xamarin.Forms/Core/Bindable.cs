@@ -144,8 +144,8 @@ namespace Xamarin.Forms
             var b = s.Binding;
             if (b != null && !b.Applying && (b.Mode == BindingMode.OneWay || b.Mode == BindingMode.OneTime)) RemoveBinding(property);
             s.Local = value; s.HasLocal = true;
+            if (b != null && !b.Applying) b.PushBack(value); // as Forms does: a two-way source is set before the property's changed callbacks run
             Update(property, s);
-            if (b != null && s.Binding == b && !b.Applying) b.PushBack(value);
         }
 
         internal void SetValueFromBinding(BindableProperty property, object value)

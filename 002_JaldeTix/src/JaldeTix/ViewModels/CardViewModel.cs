@@ -241,7 +241,8 @@ namespace JaldeTix.ViewModels
 
                         IsExpandCardButtonVisible = false;
 
-                        if (Settings.CurrentUser?.UserType == TypeOfUser.ClientWithWhatsApp)
+                        if (Settings.CurrentUser?.UserType == TypeOfUser.EmployeeWithWhatsApp ||
+                            Settings.CurrentUser?.UserType == TypeOfUser.ClientWithWhatsApp)
                         {
                             var additionals = await jaldetixService.LoadAdditionalsAsync(Settings.CurrentUser?.Number, Settings.CurrentUser?.RFC);
                             if (additionals != null)
