@@ -24,7 +24,7 @@ namespace JaldeTix.Tests
         static string LogInEmployee(Phone phone) =>
             Run(phone, "tap Iniciar sesión", "type Número de empleado 12345", "type RFC GOMJ800101AB1", "tap Soy empleado", "tap next");
 
-        static string LogInClient(Phone phone, string number = "100234", string tel = "5512345678") =>
+        static string LogInClient(Phone phone, string number = "4000100234", string tel = "5512345678") =>
             Run(phone, "tap Iniciar sesión", "tap Soy cliente", "type Número de cliente " + number, "type Teléfono " + tel, "tap next");
 
         static string User(Phone phone) => (string)phone.Preferences["CurrentUser"] is string u && u != "null" ? u : "";
@@ -46,9 +46,9 @@ namespace JaldeTix.Tests
         }
 
         [Theory]
-        [InlineData("100234", "5512345678", null)]
+        [InlineData("4000100234", "5512345678", null)]
         [InlineData("999999", "5512345678", "dialog: Número de cliente no encontrado.")]
-        [InlineData("100234", "5500000000", "dialog: Número telefónico no registrado.")]
+        [InlineData("4000100234", "5500000000", "dialog: Número telefónico no registrado.")]
         public void AClientLogsInWithNumberAndPhoneAndEachCodeEndsAsTheViewModelSays(string number, string tel, string refusal)
         {
             using var phone = Open();
@@ -60,17 +60,17 @@ namespace JaldeTix.Tests
                 Assert.Equal("", User(phone));
                 return;
             }
-            Assert.Contains("Cliente 100234 / Titular", screen);
+            Assert.Contains("Cliente 4000100234 / Titular", screen);
             Assert.Contains("Lucía Ramírez / Adicional", screen);   // the client's additionals, reloaded by the card
             Assert.Contains("65 KG", screen);                        // remaining kilos from the API
-            Assert.Contains("push tags: Cliente100234, ClienteTODOS", screen);
+            Assert.Contains("push tags: Cliente4000100234, ClienteTODOS", screen);
             Assert.Contains("\"UserType\":1", User(phone));
             Assert.DoesNotContain("Exception", phone.Errors);
         }
 
         [Theory]
-        [InlineData("Soy cliente", "Número de cliente titular 100234", null)]
-        [InlineData("Soy cliente", "Número de cliente titular 100567", "dialog: El número de cliente no corresponde al invitado.")]
+        [InlineData("Soy cliente", "Número de cliente titular 4000100234", null)]
+        [InlineData("Soy cliente", "Número de cliente titular 4000100567", "dialog: El número de cliente no corresponde al invitado.")]
         [InlineData("Soy empleado", "RFC titular LOPM851215QW3", "dialog: El RFC no corresponde al invitado.")]
         public void AnAdditionalLogsInWithThePrincipalOrSeesTheRefusal(string kind, string principal, string refusal)
         {
@@ -83,7 +83,7 @@ namespace JaldeTix.Tests
                 Assert.Equal("", User(phone));
                 return;
             }
-            Assert.Contains("100234 / Titular", screen);
+            Assert.Contains("4000100234 / Titular", screen);
             Assert.Contains("Kilogramos consumidos", screen);
             Assert.Contains("35/100 KG", screen);
             Assert.Contains("\"UserType\":3", User(phone));
@@ -124,7 +124,7 @@ namespace JaldeTix.Tests
             Assert.Contains("dialog: Advertencia: ¿Quieres compartir tu beneficio con Ana Torres con número de teléfono (552) 345-6789?", screen);
             screen = phone.Do("answer Si");
             Assert.Contains("== Tarjeta ==", screen);
-            Assert.Contains("phone: sms 5523456789: Se te ha invitado a usar tu descuento de Abarrotes Sol, puedes entrar usando mi número de cliente 100234", screen);
+            Assert.Contains("phone: sms 5523456789: Se te ha invitado a usar tu descuento de Abarrotes Sol, puedes entrar usando mi número de cliente 4000100234", screen);
             Assert.Contains("Ana Torres / Adicional", screen);   // reloaded from the API, which kept her
         }
 
@@ -178,7 +178,7 @@ namespace JaldeTix.Tests
             Assert.Contains("has no item Sucursal Roma", phone.Do("pick Seleccione una opción Sucursal Roma"));
             Run(phone, "pick Seleccione una opción Sucursal Puebla Centro");
             screen = phone.Do("tap Enviar solicitud");
-            Assert.Contains("Registro exitoso. Tu número de cliente es 100568.", screen);
+            Assert.Contains("Registro exitoso. Tu número de cliente es 4000100568.", screen);
             Assert.Contains("== Tarjeta ==", phone.Do("tap Aceptar"));
         }
 
@@ -208,9 +208,9 @@ namespace JaldeTix.Tests
             Assert.Contains("Código postal invalido", screen);
             Assert.Contains("Se debe de capturar todos los campos requeridos.", screen);
             screen = Run(phone, "tap Aceptar", "type Correo electrónico laura@correo.mx", "type Código postal 72000", "tap Enviar solicitud");
-            Assert.Contains("Registro exitoso. Tu número de cliente es 100568.", screen);
+            Assert.Contains("Registro exitoso. Tu número de cliente es 4000100568.", screen);
             Assert.Contains("== Tarjeta ==", phone.Do("tap Aceptar"));
-            Assert.Contains("Cliente 100568 / Titular", LogInClient(phone, "100568", "5577001122"));   // the API kept her
+            Assert.Contains("Cliente 4000100568 / Titular", LogInClient(phone, "4000100568", "5577001122"));   // the API kept her
         }
 
         [Fact]

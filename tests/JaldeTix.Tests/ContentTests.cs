@@ -32,7 +32,7 @@ namespace JaldeTix.Tests
         {
             var commands = user == Employee
                 ? new[] { "tap Tarjeta", "tap Iniciar sesión", "type Número de empleado 12345", "type RFC GOMJ800101AB1", "tap next" }
-                : new[] { "tap Tarjeta", "tap Iniciar sesión", "tap Soy cliente", "type Número de cliente 100234", "type Teléfono 5512345678", "tap next" };
+                : new[] { "tap Tarjeta", "tap Iniciar sesión", "tap Soy cliente", "type Número de cliente 4000100234", "type Teléfono 5512345678", "tap next" };
             var shown = phone.Do(commands[0]);
             foreach (var c in commands.Skip(1)) shown = phone.Do(c);
             phone.Do("tap Home");
@@ -215,8 +215,8 @@ namespace JaldeTix.Tests
     {
         [Theory]
         [InlineData(null, null, "INVITADOS0000")]
-        [InlineData(TypeOfUser.Client, "100234", "0000000100234")]
-        [InlineData(TypeOfUser.ClientAdditional, "100234", "0000000100234")]
+        [InlineData(TypeOfUser.Client, "4000100234", "0004000100234")]
+        [InlineData(TypeOfUser.ClientAdditional, "4000100234", "0004000100234")]
         [InlineData(TypeOfUser.Employee, "12345", "EMPLEADOS0000")]
         [InlineData(TypeOfUser.EmployeeAdditional, "12345", "EMPLEADOS0000")]
         public void CouponsAreAskedForThePaddedClientIdOrTheSegment(TypeOfUser? type, string number, string expected)

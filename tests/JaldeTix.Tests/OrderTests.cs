@@ -23,12 +23,12 @@ namespace JaldeTix.Tests
             screen = Do(phone, "tap Realizar pedido");
             Assert.Contains(Required, screen);
             Assert.Contains("Campo requerido", screen);
-            Assert.Empty(OrdersOf(phone, "100234"));
+            Assert.Empty(OrdersOf(phone, "4000100234"));
 
             screen = Do(phone, new[] { "tap Aceptar" }.Concat(Delivery), "pick Seleccione una opción Efectivo", "tap Realizar pedido");
             Assert.Contains("<Código postal: 06700>", screen);
             var number = Regex.Match(screen, @"Tu pedido con el número: (\d+) ha quedado").Groups[1].Value;
-            var order = Assert.Single(OrdersOf(phone, "100234"));
+            var order = Assert.Single(OrdersOf(phone, "4000100234"));
             Assert.Equal(number, (string)order["ID_PEDIDO"]);
             Assert.Equal("2 KG", (string)order["PRODUCTOS"]["PRODUCTOS_DETALLE"][0]["CANTIDAD"]);
 
@@ -57,7 +57,7 @@ namespace JaldeTix.Tests
             // card needs its type
             var screen = Do(phone, "pick Seleccione una opción Tarjeta", "tap Realizar pedido");
             Assert.Contains(Required, screen);
-            Assert.Empty(OrdersOf(phone, "100234"));
+            Assert.Empty(OrdersOf(phone, "4000100234"));
 
             // the invoice: the tax regimes and CFDI uses of the API's catalog that fit the kind of person
             screen = Do(phone, "tap Aceptar", "pick Tipo de tarjeta Credito", "tap (off)", "pick Tipo de persona Moral", "tap Realizar pedido");
@@ -69,7 +69,7 @@ namespace JaldeTix.Tests
             screen = Do(phone, "type RFC JAL010101AB1", "type Razón social Taquería El Güero SA de CV", "pick Régimen tributario 601",
                 "type Régimen societario SA de CV", "pick Uso de CFDI G03", "tap Realizar pedido");
             Assert.Contains("Tu pedido con el número:", screen);
-            Assert.Single(OrdersOf(phone, "100234"));
+            Assert.Single(OrdersOf(phone, "4000100234"));
             var tax = JObject.Parse(Pref(phone, "DataTaxOfLastPurchase"));
             Assert.Equal(new[] { "JAL010101AB1", "601", "G03" }, new[] { "RFC", "RegimenTributarioCode", "UsoCFDICode" }.Select(k => (string)tax[k]));
 

@@ -13,7 +13,7 @@ namespace JaldeTix.Tests
     /// <summary>Delivery zone, products and cart (issue 10), driven on the device; the helpers serve OrderTests too.</summary>
     public class ShoppingTests
     {
-        internal static readonly string[] LogIn = { "tap Tarjeta", "tap Iniciar sesión", "tap Soy cliente", "type Número de cliente 100234", "type Teléfono 5512345678", "tap next" };
+        internal static readonly string[] LogIn = { "tap Tarjeta", "tap Iniciar sesión", "tap Soy cliente", "type Número de cliente 4000100234", "type Teléfono 5512345678", "tap next" };
         internal static readonly string[] TwoKilosOfLeg = { "tap (image cerdo)", "tap Pierna De Cerdo", "tap plus", "tap plus", "tap Agregar al carrito" };
         internal static readonly string[] Delivery =
         {

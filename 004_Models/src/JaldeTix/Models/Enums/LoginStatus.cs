@@ -7,8 +7,7 @@ namespace JaldeTix.Models.Enums
 		Failed,
 		InSession = LoggedIn,
 		IncompleteUserData = Failed,
-		// CardView shows the signed-in view on NoLogged and the sign-in view on Logged
-		NoLogged = LoggedIn,
-		Logged = LoggedOut
+		Logged = LoggedIn,
+		NoLogged = LoggedOut
 	}
 }

@@ -31,12 +31,12 @@ namespace JaldeTix.Views
         void LoginService_OnLoginChanged(object sender, JaldeTix.Interfaces.LoginChangedEventArgs e)
         {
             viewModel.IsVisibleBottomCardSection = true;
-            if (e.CurrentLoginStatus == LoginStatus.NoLogged)
+            if (e.CurrentLoginStatus == LoginStatus.Logged)
             {
                 bottomContent.Content = new CardBottomContentLoggedUserView();
                 
             }
-            else if (e.CurrentLoginStatus == LoginStatus.Logged)
+            else if (e.CurrentLoginStatus == LoginStatus.NoLogged)
             {
                 bottomContent.Content = new CardBotomContentWithoutUserView();
                 
