@@ -179,6 +179,8 @@ namespace StandIn.Api
                 lock (gate)
                 {
                     var cl = Client(number);
+                    var e = cl == null ? Employee(number) : null; // keyed by number: an employee's additional gets what the employee used of its goal
+                    if (e != null) return D(c, Obj(("ID_EMPLEADO", number), ("KILOS", (Num(S(e, "meta")) - Num(S(e, "kg"))).ToString(CultureInfo.InvariantCulture)), ("META", S(e, "meta"))));
                     return cl == null ? Results.NotFound() : D(c, Obj(("ID_EMPLEADO", number), ("KILOS", S(cl, "kilos")), ("META", S(cl, "meta"))));
                 }
             });

@@ -103,7 +103,7 @@ namespace JaldeTix.Tests
         public void TheCardFlipsToTheBarcodeAndExpandingItRaisesTheBrightnessUntilClosed()
         {
             using var phone = Open();
-            Run(phone, "tap Iniciar sesión", "tap Adicional", "type Teléfono 5587654321", "type RFC titular GOMJ800101AB1", "tap next");
+            Assert.Contains("7.5/20 KG", Run(phone, "tap Iniciar sesión", "tap Adicional", "type Teléfono 5587654321", "type RFC titular GOMJ800101AB1", "tap next")); // the kilos the code asks for
             Assert.Equal("3312345", (string)phone.Preferences["CurrentBarCodeNumber"]);
             Assert.Contains("• (image) / (image colaborator_card_image) / 12345 / Titular", phone.Do("tap Titular")); // the barcode made by DeviceService
             var expanded = phone.Do("tap expand");
