@@ -141,6 +141,13 @@ namespace Android.App
         // Starts the [Activity(MainLauncher = true)] activity of the app's assembly as the launcher does (on the phone's main thread).
         public static Activity Launch(Assembly app)
         {
+            // Installed from the app's manifest (embedded in its assembly): AppInfo reads the package, version and label.
+            var manifest = System.Xml.Linq.XDocument.Load(app.GetManifestResourceStream("AndroidManifest.xml")).Root;
+            System.Xml.Linq.XNamespace android = "http://schemas.android.com/apk/res/android";
+            Xamarin.Essentials.AppInfo.PackageName = (string)manifest.Attribute("package");
+            Xamarin.Essentials.AppInfo.VersionString = (string)manifest.Attribute(android + "versionName");
+            Xamarin.Essentials.AppInfo.BuildString = (string)manifest.Attribute(android + "versionCode");
+            Xamarin.Essentials.AppInfo.Name = (string)manifest.Element("application").Attribute(android + "label");
             var type = app.GetTypes().Single(t => typeof(Activity).IsAssignableFrom(t) && t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
             Activity started = null;
             var main = Phone.Main;

@@ -137,7 +137,7 @@ namespace StandIn
         {
             switch (e)
             {
-                case Label l: return Clean(l.FormattedText?.ToString() ?? l.Text);
+                case Label l: var text = Clean(l.FormattedText?.ToString() ?? l.Text); return l.TextType == TextType.Html ? System.Net.WebUtility.HtmlDecode(text) : text;
                 case Image i: return Picture(i.Source);
                 case FFImageLoading.Forms.CachedImage ci: return Picture(ci.Source);
                 case Button b: return "[" + (Clean(b.Text) ?? b.StyleId ?? Picture(b.ImageSource)?.Trim('(', ')') ?? "button") + "]";

@@ -1,5 +1,5 @@
 // Stand-in for Xamarin.Essentials (MainThread, Permissions, DeviceInfo, AppInfo, DeviceDisplay, FileSystem): the
-// stand-in phone's main thread, its identity (an Android phone, 1080x2340 at density 2.75) and its cache folder.
+// stand-in phone's main thread, its identity (an Android phone, 1080x2340 at density 2.75), the installed app's info (from its manifest) and its cache folder.
 using System;
 using System.IO;
 using System.Threading.Tasks;
@@ -56,12 +56,13 @@ namespace Xamarin.Essentials
         public static string Manufacturer => "Google";
     }
 
+    // The installed app's label, versionName, versionCode and package: the Android stand-in's launcher sets them from the app's manifest.
     public static class AppInfo
     {
-        public static string Name => "JaldeTix";
-        public static string VersionString => "1.0";
-        public static string BuildString => "1";
-        public static string PackageName => "com.jaldetix.app";
+        public static string Name { get; internal set; }
+        public static string VersionString { get; internal set; }
+        public static string BuildString { get; internal set; }
+        public static string PackageName { get; internal set; }
     }
 
     public readonly struct DisplayInfo

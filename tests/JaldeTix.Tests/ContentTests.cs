@@ -84,6 +84,13 @@ namespace JaldeTix.Tests
             Assert.Contains("(image promo-cerdo)", phone.Do("tap promo-cerdo"));
             var shared = Regex.Match(phone.Do("tap Compartir"), "phone: share (.+)").Groups[1].Value.Trim();
             Assert.True(File.Exists(shared) && new FileInfo(shared).Length > 0, phone.Screen);
+            phone.Do("back");
+            LogIn(phone, Employee); // the list follows the signed-in user's segment, and the guest's again after the log-out
+            Assert.Contains("(image promo-empleado-res)", phone.Do("tap Promociones"));
+            phone.Do("tap Home");
+            phone.Do("tap gear");
+            phone.Do("tap Cerrar sesión");
+            Assert.DoesNotContain("promo-empleado-res", phone.Do("tap Promociones"));
             Assert.DoesNotContain("Exception", phone.Errors);
         }
 
@@ -174,6 +181,7 @@ namespace JaldeTix.Tests
             foreach (var (item, title) in new[] { ("Términos y condiciones", "TÉRMINOS Y CONDICIONES"), ("Aviso de privacidad", "AVISO DE PRIVACIDAD"), ("Preguntas frecuentes", "PREGUNTAS FRECUENTES") })
             {
                 Assert.Contains(title, phone.Do("tap " + item));
+                Assert.DoesNotMatch("&#?\\w+;", phone.Screen); // the HTML texts' character references are decoded
                 phone.Do("back");
             }
             Assert.Contains("phone: email atencion.clientes@tienda.example: Comentarios App Demo", phone.Do("tap Enviar un comentario"));

@@ -53,6 +53,7 @@ namespace JaldeTix
 
         private async void LoginService_OnLoginChanged(object sender, Interfaces.LoginChangedEventArgs e)
         {
+            Settings.IsNeedsReloadPromotions = true;
             await LoadTabBarDataAsync();
         }
 
