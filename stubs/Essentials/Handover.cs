@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using StandIn;
 
@@ -66,7 +67,7 @@ namespace Xamarin.Essentials
     {
         public static Task ComposeAsync(EmailMessage message)
         {
-            Phone.Hand($"email {string.Join(", ", message.To)}: {message.Subject}");
+            Phone.Hand($"email {string.Join(", ", message.To)}: {message.Subject} | {Regex.Replace(message.Body, @"\s+", " ").Trim()}");
             return Task.CompletedTask;
         }
     }

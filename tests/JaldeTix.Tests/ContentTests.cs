@@ -184,7 +184,9 @@ namespace JaldeTix.Tests
                 Assert.DoesNotMatch("&#?\\w+;", phone.Screen); // the HTML texts' character references are decoded
                 phone.Do("back");
             }
-            Assert.Contains("phone: email atencion.clientes@tienda.example: Comentarios App Demo", phone.Do("tap Enviar un comentario"));
+            var email = phone.Do("tap Enviar un comentario");
+            Assert.Contains("phone: email atencion.clientes@tienda.example: Comentarios App Demo", email);
+            Assert.Contains("JaldeTix - Version 1.0 - Build 1", email); // the manifest's label, versionName and versionCode
             Assert.NotNull(phone.Preferences["GuestsAdditionals"]);
             Assert.Contains("push tags: ClienteINVITADOS, Android", phone.Do("tap Cerrar sesión"));
             var screen = phone.Do("tap Tarjeta");
