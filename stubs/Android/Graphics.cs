@@ -41,6 +41,8 @@ namespace Android.Graphics
         public int Width => Pixels.Width;
         public int Height => Pixels.Height;
 
+        public void Recycle() => Pixels.Dispose();
+
         // The (x, y, width, height) part of source, transformed by m; the result is the bounds of the transformed part.
         public static Bitmap CreateBitmap(Bitmap source, int x, int y, int width, int height, Matrix m, bool filter)
         {

@@ -50,6 +50,8 @@ namespace JaldeTix.Droid.Services
                 {
                     var barcodeRotated = RotateBitmap(barcodeAsBitmap, rotationDegrees);
                     result = GetByteArrayFromBitmap(barcodeRotated);
+                    barcodeRotated.Recycle();
+                    barcodeAsBitmap.Recycle();
                 }
             }
             catch (Exception ex)

@@ -18,6 +18,9 @@ namespace JaldeTix.Droid.Services
                 NotificationHub.ClearTags();
                 NotificationHub.AddTag("ClienteINVITADOS");
                 NotificationHub.AddTag("Android");
+                string id = Android.Provider.Settings.Secure.GetString(CurrentApplication.Current.ContentResolver, global::Android.Provider.Settings.Secure.AndroidId);
+                NotificationHub.AddTag("ClienteTODOS");
+                NotificationHub.AddTag("Android" + $"-{id}");
             }
             catch (Exception ex)
             {
