@@ -162,6 +162,8 @@ namespace JaldeTix.Tests
             Assert.Contains("phone: map 19.418,-99.162", phone.Do("tap ¿Cómo llegar?"));
             Assert.Contains("phone: call 5552641010", phone.Do("tap 5552641010"));
             phone.Do("tap Regresar");
+            Assert.Contains("5555343030", phone.Do("tap Sucursal Del Valle")); // stored as 19.3740,-99.1700: the pin still finds its store
+            phone.Do("tap Regresar");
             phone.Do("tap ¿Buscar en otra ubicación?");
             screen = phone.Do("type Buscar parque");
             Assert.Contains("Hipódromo Condesa, Ciudad de México", screen);

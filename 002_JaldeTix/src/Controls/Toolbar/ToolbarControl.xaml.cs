@@ -102,7 +102,7 @@ namespace JaldeTix.Controls.Toolbar
 
         private async void coupons_clicked(object sender, EventArgs e)
         {
-            var currentMainPage = Application.Current.MainPage.Navigation.NavigationStack.FirstOrDefault();
+            var currentMainPage = Application.Current.MainPage.Navigation.NavigationStack.LastOrDefault();
 
             if (currentMainPage?.GetType() != typeof(CouponsView))
                 await Xamarin.Forms.Application.Current.MainPage.Navigation.PushAsync(new CouponsView());
@@ -110,7 +110,7 @@ namespace JaldeTix.Controls.Toolbar
 
         private async void settings_clicked(object sender, EventArgs e)
         {
-            var currentMainPage = Application.Current.MainPage.Navigation.NavigationStack.FirstOrDefault();
+            var currentMainPage = Application.Current.MainPage.Navigation.NavigationStack.LastOrDefault();
 
             if (currentMainPage?.GetType() != typeof(SettingsView))
                 await Xamarin.Forms.Application.Current.MainPage.Navigation.PushAsync(new SettingsView());

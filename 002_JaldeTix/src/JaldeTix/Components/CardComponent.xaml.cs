@@ -82,8 +82,7 @@ namespace JaldeTix.Components
 
                 if (byteArray != null)
                 {
-                    var stream = new MemoryStream(byteArray);
-                    barCode.Source = ImageSource.FromStream(() => stream);
+                    barCode.Source = ImageSource.FromStream(() => new MemoryStream(byteArray));
                 }
 
                 this.UpdateChildrenLayout();

@@ -51,7 +51,7 @@ namespace JaldeTix.Popups
                 await Application.Current.MainPage.Navigation.PopPopupAsync();
                 using (Acr.UserDialogs.UserDialogs.Instance.Loading("Validando..."))
                 {
-                    ValidateZipCode();
+                    await ValidateZipCode();
                 }
             }
             catch (Exception erro)
@@ -60,7 +60,7 @@ namespace JaldeTix.Popups
             }
         }
 
-        async void ValidateZipCode()
+        async System.Threading.Tasks.Task ValidateZipCode()
         {
             try
             {

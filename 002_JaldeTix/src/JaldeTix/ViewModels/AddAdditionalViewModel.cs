@@ -118,7 +118,7 @@ namespace JaldeTix.ViewModels
                     if (response)
                     {
                         var isSuccessful = true;
-                        var textMessage = new string[10];
+                        var textMessage = new string[SelectedContacts.Count];
                         var countNumbers = 0;
                         using (var progress = UserDialogs.Instance.Loading("Invitando usuario...", null, null, true, null))
                         {

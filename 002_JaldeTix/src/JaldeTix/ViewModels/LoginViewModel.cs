@@ -224,7 +224,7 @@ namespace JaldeTix.ViewModels
                                 UserType = Models.Enums.TypeOfUser.Adicional,
                                 Name = RFCOrClientPrincipal.Value,
                                 Number = RFCOrClientPrincipal.Value,
-                                RFC = RFCOrPhone.Value
+                                RFC = RFCOrClientPrincipal.Value
                             };
 
                             loginService.LogIn(user);
@@ -252,7 +252,7 @@ namespace JaldeTix.ViewModels
                                 UserType = Models.Enums.TypeOfUser.AdicionalEmpleado,
                                 Name = result.AdditionalItem.IdEmpleado,
                                 Number = result.AdditionalItem.IdEmpleado,
-                                RFC = RFCOrPhone.Value,
+                                RFC = RFCOrClientPrincipal.Value,
                             };
 
                             loginService.LogIn(user);
@@ -266,7 +266,7 @@ namespace JaldeTix.ViewModels
                         }
                         else
                         {
-                            UserDialogs.Instance.Alert("", result.Message);
+                            UserDialogs.Instance.Alert("", result?.Message ?? "Ha ocurrido un error desconocido.");
                         }
                     }
                 }

@@ -94,8 +94,8 @@ namespace JaldeTix.ViewModels
                 CurrentStoreDistance = "0KM";
 
                 CurrentStore = Stores.Where(a => a.Branchname == pin.Name
-                                                && a.Longitud == pin.Position.Longitude.ToString()
-                                                && a.Latitud == pin.Position.Latitude.ToString())?.FirstOrDefault();
+                                                && double.TryParse(a.Longitud, out var longitud) && longitud == pin.Position.Longitude
+                                                && double.TryParse(a.Latitud, out var latitud) && latitud == pin.Position.Latitude)?.FirstOrDefault();
 
                 if (CurrentStore != null)
                 {
@@ -247,16 +247,15 @@ namespace JaldeTix.ViewModels
                 cancelToken?.Cancel();
                 cancelToken = new CancellationTokenSource();
 
-                await Task.Delay(1000).ContinueWith(async _ =>
-                {
-                    var position = MyCurrentLocation;
+                await Task.Delay(1000, cancelToken.Token);
 
-                    var predictions = await storesService.GetNearbyPlacesAsync(MyCurrentLocation.Latitude, MyCurrentLocation.Longitude, TextSearch);
+                var position = MyCurrentLocation;
 
-                    SearchResult = new System.Collections.ObjectModel.ObservableCollection<Prediction>(predictions);
+                var predictions = await storesService.GetNearbyPlacesAsync(MyCurrentLocation.Latitude, MyCurrentLocation.Longitude, TextSearch);
 
-                    IsBusy = false;
-                }, cancelToken.Token);
+                SearchResult = new System.Collections.ObjectModel.ObservableCollection<Prediction>(predictions);
+
+                IsBusy = false;
             }
             catch (TaskCanceledException ex)
             {
@@ -285,6 +284,8 @@ namespace JaldeTix.ViewModels
                         MyCurrentLocation = new Position(result.Latitude, result.Longitude);
                     }
                 }
+
+                IsActiveLocation = false;
             }
             catch (Exception ex)
             {

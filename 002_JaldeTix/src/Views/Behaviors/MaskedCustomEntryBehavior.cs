@@ -31,7 +31,7 @@ namespace JaldeTix.Behaviors
                     }
                 }
 
-                if (_oldText == null || _oldText.Length <= newText.Length)
+                if (text.Length > 0 && (_oldText == null || _oldText.Length <= newText.Length))
                 {
                     for (int j = Mask.Length; j >= text.Length; j--)
                     {                        

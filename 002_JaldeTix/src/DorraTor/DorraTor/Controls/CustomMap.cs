@@ -15,7 +15,6 @@ namespace JaldeTix.Controls
 
         public CustomMap()
         {
-            CustomMap.control = this;
         }
 
         /// <summary>
@@ -94,18 +93,18 @@ namespace JaldeTix.Controls
             {
                 if (control.Pins != null && control.Pins.Any())
                 {
-                    foreach (CustomPin item in control.CustomPins)
-                        item.MarkerClicked -= Item_Clicked;
+                    foreach (CustomPin item in control.Pins)
+                        item.MarkerClicked -= control.Item_Clicked;
                 }
                 control.Pins.Clear();
                 foreach (CustomPin item in control.CustomPins)
                 {
-                    item.MarkerClicked -= Item_Clicked;
-                    item.MarkerClicked += Item_Clicked;
+                    item.MarkerClicked -= control.Item_Clicked;
+                    item.MarkerClicked += control.Item_Clicked;
                     control.Pins.Add(item as Pin);
                 }
             }
-            catch (Exception) { }
+            catch (Exception ex) { Crashes.TrackError(ex); }
         });
 
         /// <summary>
@@ -122,20 +121,20 @@ namespace JaldeTix.Controls
 
         public event EventHandler<ClickMapOrPinEventsArgs> OnClickMapOrPin;
 
-        private static void Item_Clicked(object sender, EventArgs e)
+        private void Item_Clicked(object sender, EventArgs e)
         {
             try
             {
-                if (CustomMap.control != null && CustomMap.control.SelectedPinChangedCommand != null)
+                if (SelectedPinChangedCommand != null)
                 {
-                    CustomMap.control.SelectedPinChangedCommand.Execute(sender);
+                    SelectedPinChangedCommand.Execute(sender);
                 }
 
-                CustomMap.control.SelectedPinPosition = sender as CustomPin;
+                SelectedPinPosition = sender as CustomPin;
 
-                if (CustomMap.control.OnClickMapOrPin != null)
+                if (OnClickMapOrPin != null)
                 {
-                    CustomMap.control.OnClickMapOrPin(CustomMap.control, new ClickMapOrPinEventsArgs(isPinClicked: true, pinClicked: sender as CustomPin));
+                    OnClickMapOrPin(this, new ClickMapOrPinEventsArgs(isPinClicked: true, pinClicked: sender as CustomPin));
                 }
             }
             catch (Exception ex)
@@ -144,7 +143,6 @@ namespace JaldeTix.Controls
             }
         }
 
-        static CustomMap control { get; set; }
         public IEnumerable<CustomPin> CustomPins
         {
             get { return (IEnumerable<CustomPin>)GetValue(CustomPinsProperty); }

@@ -59,7 +59,7 @@ namespace JaldeTix.Services
 
         public void LogIn(User currentUser)
         {
-            if (currentUser == null)
+            if (currentUser == null || string.IsNullOrEmpty(currentUser.Name) || string.IsNullOrEmpty(currentUser.Number))
             {
                 Settings.IsLogginIn = false;
                 OnLoginChanged?.Invoke(this, new LoginChangedEventArgs()

@@ -14,7 +14,7 @@ namespace JaldeTix.Validations.Rules
             }
 
             var obj = value as string;
-            var regex = new Regex(@"^([\w\.\-]+)@([\w\-]+)((\.(\w){2,3})+)$");
+            var regex = new Regex(@"^([\w\.\-]+)@([\w\-]+)((\.(\w){2,})+)$");
             var match = regex.Match(obj);
             return match.Success;
         }

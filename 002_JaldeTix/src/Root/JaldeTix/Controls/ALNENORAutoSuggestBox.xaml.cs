@@ -17,7 +17,7 @@ namespace JaldeTix.Controls
         {
             ALNENORAutoSuggestBox jaldeTixAutoSuggestBox = bindable as ALNENORAutoSuggestBox;
             jaldeTixAutoSuggestBox.cancelLabel.Opacity = 0;
-            jaldeTixAutoSuggestBox.searchEntry.IsEnabled = false;
+            jaldeTixAutoSuggestBox.searchEntry.IsEnabled = !(bool)newValue;
         }));
 
         public bool IsReadOnly

@@ -105,7 +105,7 @@ namespace JaldeTix.Controls.Stepper
         {
             if (CurrentValue > MinValue)
             {
-                CurrentValue -= Increment;
+                CurrentValue = Math.Max(CurrentValue - Increment, MinValue);
                 CurrentValueChangedCommand?.Execute(null);
             }
             if (CurrentValue <= 0)
@@ -118,7 +118,7 @@ namespace JaldeTix.Controls.Stepper
         {
             if (CurrentValue < MaxValue)
             {
-                CurrentValue += Increment;
+                CurrentValue = Math.Min(CurrentValue + Increment, MaxValue);
                 CurrentValueChangedCommand?.Execute(null);
             }
         }

@@ -26,9 +26,10 @@ namespace JaldeTix.ViewModels
             {
                 using (UserDialogs.Instance.Loading("Cargando..."))
                 {
-                    var fileName = "Promotion.jpeg";
+                    var fileName = "Promotion.png";
                     string localFilePath = Path.Combine(FileSystem.CacheDirectory, fileName);
-                    var imageArray = (await ImageService.Instance.LoadUrl(CurrentPromotionItem.Url.ToString()).AsPNGStreamAsync()).ToByteArray();
+                    using var imageStream = await ImageService.Instance.LoadUrl(CurrentPromotionItem.Url.ToString()).AsPNGStreamAsync();
+                    var imageArray = imageStream.ToByteArray();
                     File.WriteAllBytes(localFilePath, imageArray);
 
                     // Share the local file                

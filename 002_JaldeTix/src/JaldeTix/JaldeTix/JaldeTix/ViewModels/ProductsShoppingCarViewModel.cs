@@ -165,6 +165,7 @@ namespace JaldeTix.ViewModels
         {
             TotalPartial = ShoppingCar.Sum(a => a.NumericPrice * a.NumberOfUnities).ToString("c");
             Settings.CurrentShoppingCar = this.ShoppingCar.ToList();
+            ContinueCompleteOrderCommand?.ChangeCanExecute();
         }
 
         public override async Task LoadDataAsync()

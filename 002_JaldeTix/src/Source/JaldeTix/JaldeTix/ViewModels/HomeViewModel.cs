@@ -151,7 +151,8 @@ namespace JaldeTix.ViewModels
                             isImageShowed = true;
                             messageDialogPopup.Disappearing += async (s, k) =>
                             {
-                                await Application.Current.MainPage.Navigation.PopPopupAsync();
+                                if (Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopupStack.LastOrDefault() == messageDialogPopup)
+                                    await Application.Current.MainPage.Navigation.PopPopupAsync();
                             };
 
                             await Task.Delay(500);

@@ -95,8 +95,7 @@ namespace JaldeTix.Views
                         var data = Xamarin.Forms.DependencyService.Resolve<IDeviceService>().GetBarCodeByteArrayAsync(Settings.CurrentBarCodeNumber ?? "", Settings.CurrentBarCodeType, new EncodingOptions() { Height = 200, Width = 800 }, 90);
                         if (data != null)
                         {
-                            var stream = new MemoryStream(data);
-                            expandedBarCode.Source = ImageSource.FromStream(() => stream);
+                            expandedBarCode.Source = ImageSource.FromStream(() => new MemoryStream(data));
                         }
                     });
 

@@ -451,6 +451,8 @@ namespace JaldeTix.ViewModels
 
             var currentShoppingCar = Settings.CurrentShoppingCar;
 
+            var deliveryTime = DateTime.Now.AddMinutes(90);
+
             var zSCPRegistro = new ZSCPRegistro
             {
                 ZscpRegistroPedidos = new ZscpRegistroPedidos()
@@ -473,8 +475,8 @@ namespace JaldeTix.ViewModels
 
                     Comentarios = OrderComments,
 
-                    HoraEntrega = DateTime.Now.AddMinutes(90).ToString("HH:mm"),
-                    FechaEntrega = DateTime.Now.ToString("dd") + DateTime.Now.ToString("MM") + DateTime.Now.ToString("yyyy"),
+                    HoraEntrega = deliveryTime.ToString("HH:mm"),
+                    FechaEntrega = deliveryTime.ToString("dd") + deliveryTime.ToString("MM") + deliveryTime.ToString("yyyy"),
                     NomPersona = Name.Value,
                 }
             };
@@ -530,12 +532,12 @@ namespace JaldeTix.ViewModels
                         Email = Email.Value
                     };
 
-                    Settings.CurrentShoppingCar = null;
-
                     var jsonReponse = JsonConvert.DeserializeObject<ZSCPResponse>(response.Response);
 
                     if(jsonReponse?.ZscpRegistroPedidosSet?.ZscpRegistroPedidos?.Code == "01")
                     {
+                        Settings.CurrentShoppingCar = null;
+
                         //Se obtiene el número de pedido de la respuesta
                         var number = System.Text.RegularExpressions.Regex.Match(jsonReponse.ZscpRegistroPedidosSet.ZscpRegistroPedidos.Message, @"\d+").Value;
 

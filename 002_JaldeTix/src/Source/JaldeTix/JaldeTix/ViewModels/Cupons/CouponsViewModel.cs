@@ -70,8 +70,7 @@ namespace JaldeTix.ViewModels
                         barcodeBaseTOBarcodeFormat = ZXing.BarcodeFormat.CODE_128;
                     }
                     var barcodeByteArray = deviceService.GetBarCodeByteArrayAsync(coupon.Consecutivo ?? "", barcodeBaseTOBarcodeFormat, new ZXing.Common.EncodingOptions { Height = 200, Width = 800, GS1Format = true }, widht);
-                    var stream = new System.IO.MemoryStream(barcodeByteArray);
-                    return ImageSource.FromStream(() => stream);
+                    return ImageSource.FromStream(() => new System.IO.MemoryStream(barcodeByteArray));
                 }
             }
             catch (Exception ex)
@@ -152,6 +151,7 @@ namespace JaldeTix.ViewModels
             catch (Flurl.Http.FlurlHttpException ex)
             {
                 await ex.GetResponseStringAsync();
+                Crashes.TrackError(ex);
             }
             catch (Exception ex)
             {
@@ -227,6 +227,7 @@ namespace JaldeTix.ViewModels
             catch (Flurl.Http.FlurlHttpException ex)
             {
                 await ex.GetResponseStringAsync();
+                Crashes.TrackError(ex);
             }
             catch (Exception ex)
             {
