@@ -90,7 +90,7 @@ namespace JaldeTix.Tests
             ["CustomSegmentedControl"] = () => new CustomSegmentedControl(),
             ["CustomEntry"] = () => new CustomEntry(),
             ["CustomPicker"] = () => new CustomPicker(),
-            ["ALNENORAutoSuggestBox"] = () => new ALNENORAutoSuggestBox(),
+            ["JaldeTixAutoSuggestBox"] = () => new JaldeTixAutoSuggestBox(),
             ["SettingItemControl"] = () => new SettingItemControl(),
         };
 

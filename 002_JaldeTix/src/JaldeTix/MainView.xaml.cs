@@ -206,11 +206,11 @@ namespace JaldeTix
 
                         if (!string.IsNullOrEmpty(userNumber))
                         {
-                            var employeeCards = await giftCardService.GetGiftCardsByClientId(userNumber);
+                            var clientCards = await giftCardService.GetGiftCardsByClientId(userNumber);
 
-                            if (employeeCards != null)
+                            if (clientCards != null)
                             {
-                                coupons.AddRange(employeeCards);
+                                coupons.AddRange(clientCards);
                             }
                         }
 

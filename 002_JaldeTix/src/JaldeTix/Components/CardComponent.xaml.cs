@@ -27,7 +27,7 @@ namespace JaldeTix.Components
             InitializeComponent();
 
             // se ejecuta esta accion desde el rootPage se usa para esconder los items
-            MessagingCenter.Subscribe<HideExpandButtonPayload>(this, "HideBarCode", (sener) =>
+            MessagingCenter.Subscribe<HideExpandButtonPayload>(this, Constants.HideBarCode, (sener) =>
             {
                 if (cardItem == null)
                 {
@@ -124,11 +124,11 @@ namespace JaldeTix.Components
             // ejecuto mensaje para motrar o ocultar el boton de expandir
             if (barCodeContainer.RotationX == 0)
             {
-                MessagingCenter.Send<CardComponent, bool>(this, "ShowExpandButton", true);
+                MessagingCenter.Send<CardComponent, bool>(this, Constants.ShowExpandButton, true);
             }
             else
             {
-                MessagingCenter.Send<CardComponent, bool>(this, "ShowExpandButton", false);
+                MessagingCenter.Send<CardComponent, bool>(this, Constants.ShowExpandButton, false);
             }
         }
 

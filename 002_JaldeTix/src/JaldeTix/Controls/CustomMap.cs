@@ -26,7 +26,7 @@ namespace JaldeTix.Controls
       declaringType: typeof(CustomMap),
       defaultValue: null,
         defaultBindingMode: BindingMode.OneWay,
-        propertyChanged: (bindable, newValue, oldValue) =>
+        propertyChanged: (bindable, oldValue, newValue) =>
         {
             var control = bindable as CustomMap;
             if (control != null && control.SelectedPinPosition != null)
@@ -51,12 +51,11 @@ namespace JaldeTix.Controls
       declaringType: typeof(CustomMap),
       defaultValue: new Position(),
         defaultBindingMode: BindingMode.OneWay,
-        propertyChanged: (bindable, newValue, oldValue) =>
+        propertyChanged: (bindable, oldValue, newValue) =>
         {
             CustomMap control = bindable as CustomMap;
 
             if (control == null) return;
-            var position = control.CurrentPosition;
 
             if (control.firstLoad)
             {
@@ -65,7 +64,6 @@ namespace JaldeTix.Controls
             }
             else
             {
-                var position2 = control.CurrentPosition;
                 control.MoveToRegion(MapSpan.FromCenterAndRadius(control.CurrentPosition, Distance.FromMeters(1000)));
             }
         });
@@ -85,7 +83,7 @@ namespace JaldeTix.Controls
       declaringType: typeof(CustomMap),
       defaultValue: null,
         defaultBindingMode: BindingMode.OneWay,
-        propertyChanged: (bindable, newValue, oldValue) =>
+        propertyChanged: (bindable, oldValue, newValue) =>
         {
             CustomMap control = bindable as CustomMap;
             if (control == null) return;
@@ -101,7 +99,7 @@ namespace JaldeTix.Controls
                 {
                     item.MarkerClicked -= control.Item_Clicked;
                     item.MarkerClicked += control.Item_Clicked;
-                    control.Pins.Add(item as Pin);
+                    control.Pins.Add(item);
                 }
             }
             catch (Exception ex) { Crashes.TrackError(ex); }

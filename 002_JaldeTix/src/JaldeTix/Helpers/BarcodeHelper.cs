@@ -8,13 +8,13 @@ namespace JaldeTix.Helpers
         {
             string str = product;
             int sum = 0;
-            int intBufferci = 0;
+            int digit = 0;
             for (int i = str.Length; i >= 1; i--) {
-                intBufferci = Convert.ToInt32 (str.Substring (i - 1, 1));
+                digit = Convert.ToInt32 (str.Substring (i - 1, 1));
                 if (i % 2 == 0) {
-                    sum += intBufferci * 3;
+                    sum += digit * 3;
                 } else {
-                    sum += intBufferci;
+                    sum += digit;
                 }
             }
 

@@ -68,7 +68,7 @@ namespace JaldeTix.Helpers
 
         public static double CurrentScreenBirghtness {
             get {
-                return Preferences.Get(nameof(CurrentScreenBirghtness), Convert.ToDouble(0.5));
+                return Preferences.Get(nameof(CurrentScreenBirghtness), 0.5);
             }
             set {
                 Preferences.Set(nameof(CurrentScreenBirghtness), value);

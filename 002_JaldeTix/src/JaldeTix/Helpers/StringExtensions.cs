@@ -16,9 +16,7 @@ namespace JaldeTix.Helpers
             {
                 case null: throw new ArgumentNullException(nameof(input));
                 case "": throw new ArgumentException($"{nameof(input)} cannot be empty", nameof(input));
-                default: string output = input[0].ToString()
-                        .ToUpper() + input.Substring(1);
-                    return output;
+                default: return input[0].ToString().ToUpper() + input.Substring(1);
             }
         }
 

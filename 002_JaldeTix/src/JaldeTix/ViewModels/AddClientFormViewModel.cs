@@ -210,23 +210,23 @@ namespace JaldeTix.ViewModels
                             }
                         };
 
-                        var iconHandler = new FontImageSource();
-                        iconHandler.FontFamily = "FontAwesomeSolid";
-                        iconHandler.Glyph = "\uf058";
-                        iconHandler.Color = Color.FromHex("be1246");
+                        var icon = new FontImageSource();
+                        icon.FontFamily = "FontAwesomeSolid";
+                        icon.Glyph = "\uf058";
+                        icon.Color = Color.FromHex("be1246");
 
-                        var dialog = new MessageDialogPopup("", response.Message, iconHandler);
+                        var dialog = new MessageDialogPopup("", response.Message, icon);
                         dialog.Disappearing += internalEvent;
                         await App.Current.MainPage.Navigation.PushPopupAsync(dialog);
                     }
                     else
                     {
-                        var iconHandler = new FontImageSource();
-                        iconHandler.FontFamily = "FontAwesomeSolid";
-                        iconHandler.Glyph = "\uf071";
-                        iconHandler.Color = Color.FromHex("be1246");
+                        var icon = new FontImageSource();
+                        icon.FontFamily = "FontAwesomeSolid";
+                        icon.Glyph = "\uf071";
+                        icon.Color = Color.FromHex("be1246");
 
-                        var dialog = new MessageDialogPopup("Advertencia", "Algo salio mal al registrarse.", iconHandler);
+                        var dialog = new MessageDialogPopup("Advertencia", "Algo salio mal al registrarse.", icon);
                         await App.Current.MainPage.Navigation.PushPopupAsync(dialog);
                     }
                 }
@@ -240,12 +240,12 @@ namespace JaldeTix.ViewModels
             }
             catch (Exception ex)
             {
-                var iconHandler = new FontImageSource();
-                iconHandler.FontFamily = "FontAwesomeSolid";
-                iconHandler.Glyph = "\uf071";
-                iconHandler.Color = Color.FromHex("be1246");
+                var icon = new FontImageSource();
+                icon.FontFamily = "FontAwesomeSolid";
+                icon.Glyph = "\uf071";
+                icon.Color = Color.FromHex("be1246");
 
-                var dialog = new MessageDialogPopup("Advertencia", "Algo salio mal al registrarse.", iconHandler);
+                var dialog = new MessageDialogPopup("Advertencia", "Algo salio mal al registrarse.", icon);
                 await App.Current.MainPage.Navigation.PushPopupAsync(dialog);
             }
         }

@@ -124,9 +124,7 @@ namespace JaldeTix.ViewModels
                 return phone;
             }
 
-            var cleanPhone = new string(phone.Where(a => char.IsDigit(a)).ToList().ToArray());
-
-            return cleanPhone;
+            return new string(phone.Where(a => char.IsDigit(a)).ToList().ToArray());
         }
 
     }

@@ -43,7 +43,7 @@ namespace JaldeTix.ViewModels
             RegisterClientCommand = new Command(RegisterClientCommandExecute);
             RegisterClientDetalleCommand = new Command(RegisterClientDetalleCommandExecute);
             ShowNotificationsCommand = new Command(ShowNotificationsCommandExecute);
-            MessagingCenter.Subscribe<CardComponent, bool>(this, "ShowExpandButton", (sender, parameter) =>
+            MessagingCenter.Subscribe<CardComponent, bool>(this, Constants.ShowExpandButton, (sender, parameter) =>
             {
                 IsExpandCardButtonVisible = parameter;
             });
@@ -170,7 +170,7 @@ namespace JaldeTix.ViewModels
                 // Esto es para que cada que cambie de tarjeta, esconda el boton de expandir
                 // y no siga aplicando la transparencia a las tarjetas
                 if (IsExpandCardButtonVisible)
-                    MessagingCenter.Send(new HideExpandButtonPayload(), "HideBarCode");
+                    MessagingCenter.Send(new HideExpandButtonPayload(), Constants.HideBarCode);
 
                 IsExpandCardButtonVisible = false;
             }
@@ -308,7 +308,6 @@ namespace JaldeTix.ViewModels
                         }
 
                         Settings.IsNeedReloadCards = false;
-                        IsExpandCardButtonVisible = false;
                         IsExpandCardButtonVisible = false;
                     }
 

@@ -347,10 +347,10 @@ namespace JaldeTix.ViewModels
         {
             try
             {
-                var allProductsOfCategory = await catalogsService.GetAllCFDIAsync();
-                if (allProductsOfCategory != null && allProductsOfCategory.Any())
+                var cfdiModels = await catalogsService.GetAllCFDIAsync();
+                if (cfdiModels != null && cfdiModels.Any())
                 {
-                    allCFDIModels = new List<CFDIModel>(allProductsOfCategory);
+                    allCFDIModels = new List<CFDIModel>(cfdiModels);
                 }
             }
             catch (Exception ex)

@@ -63,13 +63,13 @@ namespace JaldeTix.ViewModels
             {
                 if (coupon != null && !string.IsNullOrEmpty(coupon.Consecutivo))
                 {
-                    var widht = Device.RuntimePlatform == Device.iOS ? 90 : 0;
-                    var barcodeBaseTOBarcodeFormat = ZXing.BarcodeFormat.EAN_13;
+                    var rotationDegrees = Device.RuntimePlatform == Device.iOS ? 90 : 0;
+                    var barcodeFormat = ZXing.BarcodeFormat.EAN_13;
                     if (coupon.IsGiftCard)
                     {
-                        barcodeBaseTOBarcodeFormat = ZXing.BarcodeFormat.CODE_128;
+                        barcodeFormat = ZXing.BarcodeFormat.CODE_128;
                     }
-                    var barcodeByteArray = deviceService.GetBarCodeByteArrayAsync(coupon.Consecutivo ?? "", barcodeBaseTOBarcodeFormat, new ZXing.Common.EncodingOptions { Height = 200, Width = 800, GS1Format = true }, widht);
+                    var barcodeByteArray = deviceService.GetBarCodeByteArrayAsync(coupon.Consecutivo ?? "", barcodeFormat, new ZXing.Common.EncodingOptions { Height = 200, Width = 800, GS1Format = true }, rotationDegrees);
                     return ImageSource.FromStream(() => new System.IO.MemoryStream(barcodeByteArray));
                 }
             }

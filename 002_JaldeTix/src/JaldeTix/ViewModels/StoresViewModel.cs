@@ -249,8 +249,6 @@ namespace JaldeTix.ViewModels
 
                 await Task.Delay(1000, cancelToken.Token);
 
-                var position = MyCurrentLocation;
-
                 var predictions = await storesService.GetNearbyPlacesAsync(MyCurrentLocation.Latitude, MyCurrentLocation.Longitude, TextSearch);
 
                 SearchResult = new System.Collections.ObjectModel.ObservableCollection<Prediction>(predictions);
@@ -305,8 +303,7 @@ namespace JaldeTix.ViewModels
                         IsActiveLocation = true;
                     }
                 }
-                var resultLocation = await Geolocation.GetLocationAsync(new GeolocationRequest(GeolocationAccuracy.Medium));
-                return resultLocation;
+                return await Geolocation.GetLocationAsync(new GeolocationRequest(GeolocationAccuracy.Medium));
             }
             catch (Exception ex)
             {

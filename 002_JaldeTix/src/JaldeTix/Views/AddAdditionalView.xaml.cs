@@ -47,8 +47,6 @@ namespace JaldeTix.Views
 
                 if (e.CurrentSelection != null)
                 {
-                    e.CurrentSelection.GetType();
-
                     var list = e.CurrentSelection as List<object>;
 
                     viewModel.SelectedContacts = new ObservableCollection<Contact>(list.Select(a => a as Contact));

@@ -41,7 +41,7 @@ namespace JaldeTix.Views
                 bottomContent.Content = new CardBotomContentWithoutUserView();
                 
             }
-            MessagingCenter.Send(new HideExpandButtonPayload(), "HideBarCode");
+            MessagingCenter.Send(new HideExpandButtonPayload(), Constants.HideBarCode);
             viewModel?.LoadDataAsync();
         }
 

@@ -9,7 +9,7 @@ namespace JaldeTix.Views
         public ProductsListPage(ProductType productType)
         {
             InitializeComponent();
-            ((Application.Current.MainPage as NavigationPage).BarBackgroundColor) = Color.FromHex("414042");
+            (Application.Current.MainPage as NavigationPage).BarBackgroundColor = Color.FromHex("414042");
             this.BindingContext = new ProductsListViewModel(productType);
             Extensions.ContentPageExtension.LoadDataOneTimeAsync(this);
         }

@@ -23,7 +23,7 @@ namespace JaldeTix.Views
         CustomMap map;
         PancakeView storeDetailsContainer;
         PancakeView searchAnotherPlaceContainer;
-        ALNENORAutoSuggestBox searchControl;
+        JaldeTixAutoSuggestBox searchControl;
         PancakeView placeLocationDetailsContainer;
         PancakeView anotherLocationContainer;
 
@@ -315,13 +315,13 @@ namespace JaldeTix.Views
 
         Grid CreateSearchAnotherPlace(Color primary)
         {
-            searchControl = new ALNENORAutoSuggestBox { Margin = new Thickness(0, 5, 0, 0) };
-            searchControl.SetBinding(ALNENORAutoSuggestBox.IsBusyProperty, "IsBusy");
-            searchControl.SetBinding(ALNENORAutoSuggestBox.ItemsSourceProperty, "SearchResult");
-            searchControl.SetValue(ALNENORAutoSuggestBox.MaxCollectionHeightProperty, 200d);
-            searchControl.SetValue(ALNENORAutoSuggestBox.PlaceholderProperty, "Buscar");
-            searchControl.SetBinding(ALNENORAutoSuggestBox.SearchTextProperty, "TextSearch");
-            searchControl.SetValue(ALNENORAutoSuggestBox.ItemTemplateProperty, new DataTemplate(LoadSearchResultTemplate));
+            searchControl = new JaldeTixAutoSuggestBox { Margin = new Thickness(0, 5, 0, 0) };
+            searchControl.SetBinding(JaldeTixAutoSuggestBox.IsBusyProperty, "IsBusy");
+            searchControl.SetBinding(JaldeTixAutoSuggestBox.ItemsSourceProperty, "SearchResult");
+            searchControl.SetValue(JaldeTixAutoSuggestBox.MaxCollectionHeightProperty, 200d);
+            searchControl.SetValue(JaldeTixAutoSuggestBox.PlaceholderProperty, "Buscar");
+            searchControl.SetBinding(JaldeTixAutoSuggestBox.SearchTextProperty, "TextSearch");
+            searchControl.SetValue(JaldeTixAutoSuggestBox.ItemTemplateProperty, new DataTemplate(LoadSearchResultTemplate));
 
             var backButton = CreateBackButton(primary, BackButtonShowAnimationClick);
             backButton.SetBinding(Button.CommandProperty, "BackToSearchAnotherPlaceCommand");
@@ -340,9 +340,9 @@ namespace JaldeTix.Views
 
         Grid CreatePlaceLocationDetails(Color primary)
         {
-            var selectedPlace = new ALNENORAutoSuggestBox { Margin = new Thickness(0, 5, 0, 0) };
-            selectedPlace.SetValue(ALNENORAutoSuggestBox.IsReadOnlyProperty, true);
-            selectedPlace.SetBinding(ALNENORAutoSuggestBox.PlaceholderProperty, "CurrentPrediction.StructuredFormatting.MainText");
+            var selectedPlace = new JaldeTixAutoSuggestBox { Margin = new Thickness(0, 5, 0, 0) };
+            selectedPlace.SetValue(JaldeTixAutoSuggestBox.IsReadOnlyProperty, true);
+            selectedPlace.SetBinding(JaldeTixAutoSuggestBox.PlaceholderProperty, "CurrentPrediction.StructuredFormatting.MainText");
 
             var storesCount = new Span { FontFamily = "MontserratBold", FontSize = 16 };
             storesCount.SetBinding(Span.TextProperty, "NearbyPlacesStoresCount");

@@ -3,7 +3,7 @@ namespace JaldeTix.Views
 	using JaldeTix.Controls;
 	using Xamarin.Forms;
 	using Xamarin.Forms.Xaml;
-	using SystemPancake = Xamarin.Forms.PancakeView;
+	using Xamarin.Forms.PancakeView;
 
 	public partial class StoresView : ContentPage
 	{
@@ -12,11 +12,11 @@ namespace JaldeTix.Views
 			Xamarin.Forms.Xaml.Extensions.LoadFromXaml(this, typeof (StoresView));
 			mainGrid = this.FindByName<Grid>("mainGrid");
 			map = this.FindByName<CustomMap>("map");
-			storeDetailsContainer = this.FindByName<SystemPancake.PancakeView>("storeDetailsContainer");
-			searchAnotherPlaceContainer = this.FindByName<SystemPancake.PancakeView>("searchAnotherPlaceContainer");
-			searchControl = this.FindByName<ALNENORAutoSuggestBox>("searchControl");
-			placeLocationDetailsContainer = this.FindByName<SystemPancake.PancakeView>("placeLocationDetailsContainer");
-			anotherLocationContainer = this.FindByName<SystemPancake.PancakeView>("anotherLocationContainer");
+			storeDetailsContainer = this.FindByName<PancakeView>("storeDetailsContainer");
+			searchAnotherPlaceContainer = this.FindByName<PancakeView>("searchAnotherPlaceContainer");
+			searchControl = this.FindByName<JaldeTixAutoSuggestBox>("searchControl");
+			placeLocationDetailsContainer = this.FindByName<PancakeView>("placeLocationDetailsContainer");
+			anotherLocationContainer = this.FindByName<PancakeView>("anotherLocationContainer");
 		}
 
 		private DataTemplate CreatePlaceSuggestionTemplate()

@@ -8,14 +8,14 @@ using Xamarin.Forms;
 
 namespace JaldeTix.Controls
 {
-    public partial class ALNENORAutoSuggestBox : Xamarin.Forms.ContentView
+    public partial class JaldeTixAutoSuggestBox : Xamarin.Forms.ContentView
     {
         uint animationTime = 150;
         bool isCancelAnimationRunning = false;
 
-        public static readonly BindableProperty IsReadOnlyProperty = BindableProperty.Create(propertyName: "IsReadOnly", returnType: typeof(bool), declaringType: typeof(ALNENORAutoSuggestBox), defaultBindingMode: BindingMode.OneWay, defaultValue: false, validateValue: null, propertyChanged: new BindableProperty.BindingPropertyChangedDelegate((bindable, oldValue, newValue) =>
+        public static readonly BindableProperty IsReadOnlyProperty = BindableProperty.Create(propertyName: "IsReadOnly", returnType: typeof(bool), declaringType: typeof(JaldeTixAutoSuggestBox), defaultBindingMode: BindingMode.OneWay, defaultValue: false, validateValue: null, propertyChanged: new BindableProperty.BindingPropertyChangedDelegate((bindable, oldValue, newValue) =>
         {
-            ALNENORAutoSuggestBox jaldeTixAutoSuggestBox = bindable as ALNENORAutoSuggestBox;
+            JaldeTixAutoSuggestBox jaldeTixAutoSuggestBox = bindable as JaldeTixAutoSuggestBox;
             jaldeTixAutoSuggestBox.cancelLabel.Opacity = 0;
             jaldeTixAutoSuggestBox.searchEntry.IsEnabled = !(bool)newValue;
         }));
@@ -26,7 +26,7 @@ namespace JaldeTix.Controls
             set => SetValue(IsReadOnlyProperty, value);
         }
 
-        public static readonly BindableProperty MaxCollectionHeightProperty = BindableProperty.Create(propertyName: "MaxCollectionHeight", returnType: typeof(double), declaringType: typeof(ALNENORAutoSuggestBox), defaultBindingMode: BindingMode.OneWay, defaultValue: 200.0);
+        public static readonly BindableProperty MaxCollectionHeightProperty = BindableProperty.Create(propertyName: "MaxCollectionHeight", returnType: typeof(double), declaringType: typeof(JaldeTixAutoSuggestBox), defaultBindingMode: BindingMode.OneWay, defaultValue: 200.0);
 
         public double MaxCollectionHeight
         {
@@ -34,7 +34,7 @@ namespace JaldeTix.Controls
             set => SetValue(MaxCollectionHeightProperty, value);
         }
 
-        public static readonly BindableProperty PlaceholderProperty = BindableProperty.Create(propertyName: "Placeholder", returnType: typeof(string), declaringType: typeof(ALNENORAutoSuggestBox), defaultBindingMode: BindingMode.OneWay);
+        public static readonly BindableProperty PlaceholderProperty = BindableProperty.Create(propertyName: "Placeholder", returnType: typeof(string), declaringType: typeof(JaldeTixAutoSuggestBox), defaultBindingMode: BindingMode.OneWay);
 
         public string Placeholder
         {
@@ -42,7 +42,7 @@ namespace JaldeTix.Controls
             set => SetValue(PlaceholderProperty, value);
         }
 
-        public static readonly BindableProperty SearchAfterCharsNumberProperty = BindableProperty.Create(propertyName: "SearchAfterCharsNumber", returnType: typeof(int), declaringType: typeof(ALNENORAutoSuggestBox), defaultBindingMode: BindingMode.OneWay, defaultValue: 3);
+        public static readonly BindableProperty SearchAfterCharsNumberProperty = BindableProperty.Create(propertyName: "SearchAfterCharsNumber", returnType: typeof(int), declaringType: typeof(JaldeTixAutoSuggestBox), defaultBindingMode: BindingMode.OneWay, defaultValue: 3);
 
         public int SearchAfterCharsNumber
         {
@@ -50,7 +50,7 @@ namespace JaldeTix.Controls
             set => SetValue(SearchAfterCharsNumberProperty, value);
         }
 
-        public static readonly BindableProperty SearchTextProperty = BindableProperty.Create(propertyName: "SearchText", returnType: typeof(string), declaringType: typeof(ALNENORAutoSuggestBox), defaultBindingMode: BindingMode.TwoWay, propertyChanged: OnSearchTextChanged);
+        public static readonly BindableProperty SearchTextProperty = BindableProperty.Create(propertyName: "SearchText", returnType: typeof(string), declaringType: typeof(JaldeTixAutoSuggestBox), defaultBindingMode: BindingMode.TwoWay, propertyChanged: OnSearchTextChanged);
 
         public string SearchText
         {
@@ -59,7 +59,7 @@ namespace JaldeTix.Controls
         }
         private static void OnSearchTextChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            var control = bindable as ALNENORAutoSuggestBox;
+            var control = bindable as JaldeTixAutoSuggestBox;
             if (control == null) return;
 
             if(!string.IsNullOrEmpty(control.SearchText))
@@ -88,7 +88,7 @@ namespace JaldeTix.Controls
             }
         }
 
-        public static readonly BindableProperty IsBusyProperty = BindableProperty.Create(propertyName: "IsBusy", returnType: typeof(bool), declaringType: typeof(ALNENORAutoSuggestBox), defaultBindingMode: BindingMode.TwoWay, defaultValue: false);
+        public static readonly BindableProperty IsBusyProperty = BindableProperty.Create(propertyName: "IsBusy", returnType: typeof(bool), declaringType: typeof(JaldeTixAutoSuggestBox), defaultBindingMode: BindingMode.TwoWay, defaultValue: false);
 
         public bool IsBusy
         {
@@ -96,7 +96,7 @@ namespace JaldeTix.Controls
             set => SetValue(IsBusyProperty, value);
         }
 
-        public static readonly BindableProperty ItemTemplateProperty = BindableProperty.Create(propertyName: "ItemTemplate", returnType: typeof(DataTemplate), declaringType: typeof(ALNENORAutoSuggestBox), defaultBindingMode: BindingMode.OneWay);
+        public static readonly BindableProperty ItemTemplateProperty = BindableProperty.Create(propertyName: "ItemTemplate", returnType: typeof(DataTemplate), declaringType: typeof(JaldeTixAutoSuggestBox), defaultBindingMode: BindingMode.OneWay);
 
         public DataTemplate ItemTemplate
         {
@@ -104,7 +104,7 @@ namespace JaldeTix.Controls
             set => SetValue(ItemTemplateProperty, value);
         }
 
-        public static readonly BindableProperty ItemsSourceProperty = BindableProperty.Create(propertyName: "ItemsSource", returnType: typeof(System.Collections.IEnumerable), declaringType: typeof(ALNENORAutoSuggestBox), defaultBindingMode: BindingMode.TwoWay, propertyChanged: OnItemsSourceChanged);
+        public static readonly BindableProperty ItemsSourceProperty = BindableProperty.Create(propertyName: "ItemsSource", returnType: typeof(System.Collections.IEnumerable), declaringType: typeof(JaldeTixAutoSuggestBox), defaultBindingMode: BindingMode.TwoWay, propertyChanged: OnItemsSourceChanged);
 
         public System.Collections.IEnumerable ItemsSource
         {
@@ -113,7 +113,7 @@ namespace JaldeTix.Controls
         }
         private static void OnItemsSourceChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            var control = bindable as ALNENORAutoSuggestBox;
+            var control = bindable as JaldeTixAutoSuggestBox;
             if (control == null) return;
 
             if(control.ItemTemplate != null)
@@ -142,7 +142,7 @@ namespace JaldeTix.Controls
             }
         }
 
-        public static readonly BindableProperty SearchTextChangedCommandProperty = BindableProperty.Create(propertyName: "SearchTextChangedCommand", returnType: typeof(ICommand), declaringType: typeof(ALNENORAutoSuggestBox), defaultBindingMode: BindingMode.OneWay);
+        public static readonly BindableProperty SearchTextChangedCommandProperty = BindableProperty.Create(propertyName: "SearchTextChangedCommand", returnType: typeof(ICommand), declaringType: typeof(JaldeTixAutoSuggestBox), defaultBindingMode: BindingMode.OneWay);
 
         public ICommand SearchTextChangedCommand
         {
@@ -152,7 +152,7 @@ namespace JaldeTix.Controls
 
         public bool IsEnabledAnimations = true;
 
-        public ALNENORAutoSuggestBox()
+        public JaldeTixAutoSuggestBox()
         {
             InitializeComponent();
         }
