@@ -52,10 +52,10 @@ namespace JaldeTix.Droid
 
             Popup.Init(this);
 
-            var handler1 = new HttpClientHandler();
-            handler1.ClientCertificateOptions = ClientCertificateOption.Manual;
+            var handler = new HttpClientHandler();
+            handler.ClientCertificateOptions = ClientCertificateOption.Manual;
 
-            System.Net.Http.HttpClient httpClient = new System.Net.Http.HttpClient(handler1);
+            System.Net.Http.HttpClient httpClient = new System.Net.Http.HttpClient(handler);
             ImageService.Instance.Initialize(new Configuration() { HttpClient = httpClient });
 
             AppCenter.Start("YOUR_APPCENTER_APP_SECRET",

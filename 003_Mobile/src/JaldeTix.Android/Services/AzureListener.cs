@@ -17,7 +17,7 @@ namespace JaldeTix.Droid
                 Xamarin.Forms.Application.Current.MainPage.DisplayAlert(message.Title, message.Body, "Ok");
             });
 
-            var randomID = new System.Random();
+            var random = new System.Random();
             var intent = new Intent(context, typeof(MainActivity));
             intent.AddFlags(ActivityFlags.ClearTop);
             var pendingIntent = PendingIntent.GetActivity(context, 0, intent, PendingIntentFlags.Immutable);
@@ -31,7 +31,7 @@ namespace JaldeTix.Droid
                 .SetContentIntent(pendingIntent);
 
             var notificationManager = NotificationManager.FromContext(context);
-            notificationManager.Notify(randomID.Next(), notificationBuilder.Build());
+            notificationManager.Notify(random.Next(), notificationBuilder.Build());
         }
 
 

@@ -27,25 +27,25 @@ namespace JaldeTix.Droid.Services
 
             try
             {
-                BarcodeWriter requestWriter = null;
+                BarcodeWriter barcodeWriter = null;
 
                 if (!string.IsNullOrWhiteSpace(barcodeData))
                 {
                     if (format != ZXing.BarcodeFormat.All_1D)
                     {
-                        requestWriter = new BarcodeWriter
+                        barcodeWriter = new BarcodeWriter
                         {
                             Format = format
                         };
 
                         if (options != null)
                         {
-                            requestWriter.Options = options;
+                            barcodeWriter.Options = options;
                         }
                     }
                 }
 
-                var barcodeAsBitmap = requestWriter?.Write(barcodeData);
+                var barcodeAsBitmap = barcodeWriter?.Write(barcodeData);
                 if (barcodeAsBitmap != null)
                 {
                     var barcodeRotated = RotateBitmap(barcodeAsBitmap, rotationDegrees);
@@ -66,16 +66,14 @@ namespace JaldeTix.Droid.Services
         {
             Matrix matrix = new Matrix();
             matrix.PreRotate(degrees);
-            Bitmap result = Bitmap.CreateBitmap(original, 0, 0, original.Width, original.Height, matrix, true);
-            return result;
+            return Bitmap.CreateBitmap(original, 0, 0, original.Width, original.Height, matrix, true);
         }
 
         public byte[] GetByteArrayFromBitmap(Bitmap bmp)
         {
             System.IO.MemoryStream stream = new System.IO.MemoryStream();
             bmp.Compress(Bitmap.CompressFormat.Png, 100, stream);
-            byte[] array = stream.ToArray();
-            return array;
+            return stream.ToArray();
         }
 
         public void MaxBrightnessScreenAsync(bool RestoreBrightness = false)
@@ -93,12 +91,12 @@ namespace JaldeTix.Droid.Services
 
         private void SetBrightness(float brightness)
         {
-            Window view = Platform.CurrentActivity.Window;
+            Window window = Platform.CurrentActivity.Window;
             WindowManagerLayoutParams attributes = new WindowManagerLayoutParams();
 
-            attributes.CopyFrom(view.Attributes);
+            attributes.CopyFrom(window.Attributes);
             attributes.ScreenBrightness = brightness;
-            view.Attributes = attributes;
+            window.Attributes = attributes;
         }
 
         private float GetBrightness()

@@ -20,7 +20,7 @@ namespace JaldeTix.Droid.Services
                 NotificationHub.AddTag("Android");
                 string id = Android.Provider.Settings.Secure.GetString(CurrentApplication.Current.ContentResolver, global::Android.Provider.Settings.Secure.AndroidId);
                 NotificationHub.AddTag("ClienteTODOS");
-                NotificationHub.AddTag("Android" + $"-{id}");
+                NotificationHub.AddTag($"Android-{id}");
             }
             catch (Exception ex)
             {
@@ -71,7 +71,7 @@ namespace JaldeTix.Droid.Services
 
                 string id = Android.Provider.Settings.Secure.GetString(CurrentApplication.Current.ContentResolver, global::Android.Provider.Settings.Secure.AndroidId);
                 NotificationHub.AddTag("ClienteTODOS");
-                NotificationHub.AddTag("Android" + $"-{id}");
+                NotificationHub.AddTag($"Android-{id}");
             }
             catch (Exception ex)
             {
